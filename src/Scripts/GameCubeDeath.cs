@@ -1,0 +1,71 @@
+using UnityEngine;
+
+namespace CubeTube
+{
+	public class GameCubeDeath : MonoBehaviour
+	{
+        public float deathAnimationTime_;
+        public ParticleSystem particleSystem_;
+
+        public void SetDeathHitMaterialsFromConfig(GameCube _gameCube, GameCubeSkinConfig _skinConfig)
+		{
+			if(_gameCube.activeCubeSkinScript_ != null)
+			{
+				transform.position = _gameCube.activeCubeSkinScript_.quadPosition_.position;
+				transform.rotation = _gameCube.activeCubeSkinScript_.trailTarget_.rotation;
+			}
+
+			int skinId = _gameCube.defaultSkinId_;
+			for (int m = 0; m < _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_.Length; m++)
+			{
+				for (int mc = 0; mc < _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_.Length; mc++)
+				{
+					_skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].color_);
+				}
+			}
+		}
+
+        public void SetDeathFallMaterialsFromConfig(GameCube _gameCube, GameCubeSkinConfig _skinConfig)
+        {
+			if (_gameCube.activeCubeSkinScript_ != null)
+			{
+				transform.position = _gameCube.activeCubeSkinScript_.quadPosition_.position;
+				transform.rotation = _gameCube.activeCubeSkinScript_.trailTarget_.rotation;
+			}
+
+			int skinId = _gameCube.defaultSkinId_;
+            for (int m = 0; m < _skinConfig.skins[skinId].cubeDeathFallPrefab_.materials_.Length; m++)
+            {
+                for (int mc = 0; mc < _skinConfig.skins[skinId].cubeDeathFallPrefab_.materials_[m].materialColors_.Length; mc++)
+                {
+                    _skinConfig.skins[skinId].cubeDeathFallPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinId].cubeDeathFallPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinId].cubeDeathFallPrefab_.materials_[m].materialColors_[mc].color_);
+                }
+            }
+        }
+
+        public void SetUnknownUnlockMaterialsFromConfig(MainMenu.MenuCubeSkin _menuCubeSkin, GameCubeSkinConfig _skinConfig)
+        {
+            int skinId = _menuCubeSkin.skinId_;
+            if(_skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_.Length > 0)
+            {
+                for (int m = 0; m < _skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_.Length; m++)
+                {
+                    for (int mc = 0; mc < _skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_[m].materialColors_.Length; mc++)
+                    {
+                        _skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_[m].materialColors_[mc].color_);
+                    }
+                }
+            }
+            else
+            {
+                for (int m = 0; m < _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_.Length; m++)
+                {
+                    for (int mc = 0; mc < _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_.Length; mc++)
+                    {
+                        _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].color_);
+                    }
+                }
+            }
+        }
+	}
+}
