@@ -38,7 +38,7 @@ namespace UnityEngine
             pressed_.Clear();
             if (fingerDown_)
             {
-                TouchPhase phase = !fingerWasDown_ ? TouchPhase.Began : (finger_ != lastFinger_ ? TouchPhase.Moved : TouchPhase.Stationary);
+                TouchPhase phase = !fingerWasDown_ ? TouchPhase.Began : ((finger_ - lastFinger_).magnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary);
                 touches_ = new[] { new Touch { fingerId = 0, position = finger_, deltaPosition = fingerWasDown_ ? finger_ - lastFinger_ : Vector2.zero, phase = phase } };
             }
             else touches_ = fingerWasDown_ ? new[] { new Touch { fingerId = 0, position = lastFinger_, phase = TouchPhase.Ended } } : new Touch[0];

@@ -22,6 +22,8 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
+        public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
+
         // Decomposed in the engine's ZXY order, each angle in [0, 360).
         public Vector3 eulerAngles
         {
