@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: WWW (real HTTP), WWWForm, Caching and AssetBundle.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -11,7 +10,7 @@ namespace UnityEngine
     public class WWWForm
     {
         internal readonly List<KeyValuePair<string, string>> fields_ = new List<KeyValuePair<string, string>>();
-        public void AddField(string fieldName, string value) { fields_.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
+        public void AddField(string fieldName, string value) { fields_.Add(new KeyValuePair<string, string>(fieldName, value)); }
     }
 
     public class WWW : CustomYieldInstruction, IDisposable
