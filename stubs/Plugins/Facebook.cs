@@ -20,7 +20,7 @@ public class FBResult
     readonly string text_, error_;
 
     public FBResult(WWW www) { www_ = www; }
-    public FBResult(string text, string error = null) { text_ = text; error_ = error; }
+    public FBResult(string text, string error) { text_ = text; error_ = error; }
 
     public string Text { get { return www_ != null ? www_.text : text_; } }
     public string Error { get { return www_ != null ? www_.error : error_; } }
@@ -42,7 +42,7 @@ public static class FB
         Debug.Log("[FB] " + call + " -> " + (r.Error != null ? "error: " + r.Error : r.Text));
         callback?.Invoke(r);
     }
-    static FBResult Reply(object o) { return new FBResult(JsonSerializer.Serialize(o)); }
+    static FBResult Reply(object o) { return new FBResult(JsonSerializer.Serialize(o), null); }
 
     // A new run: nobody signed in, nothing posted.
     public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)

@@ -11,7 +11,7 @@ public class MoPubMediationSetting { }
 public class MoPubManager : MonoBehaviour
 {
     public class BannerData { public string adUnitId; public float height; }
-    public class RewardedVideoData { public string adUnitId; public string currencyType; public float amount; }
+    public class RewardedVideoData { public string adUnitId; public float amount; }
 
     public static event Action<string> adViewDidFailToLoadAdEvent, interstitialDidLoadAdEvent, interstitialDidFailToLoadAdEvent, interstitialDidDismissEvent, interstitialDidExpireEvent;
     public static event Action<string> onRewardedVideoLoadedEvent, onRewardedVideoFailedEvent, onRewardedVideoExpiredEvent, onRewardedVideoShownEvent, onRewardedVideoFailedToPlayEvent, onRewardedVideoClosedEvent, onRewardedVideoLeavingApplicationEvent;
@@ -73,7 +73,7 @@ public class MoPubManager : MonoBehaviour
         if (!rewarded) { m.Later(MoPubBinding.PlaySeconds, () => interstitialDidDismissEvent?.Invoke(adUnitId)); return; }
         int amount = MoPubBinding.RewardAmount;
         m.Later(0, () => onRewardedVideoShownEvent?.Invoke(adUnitId));
-        m.Later(MoPubBinding.PlaySeconds, () => onRewardedVideoReceivedRewardEvent?.Invoke(new RewardedVideoData { adUnitId = adUnitId, currencyType = "Coins", amount = amount }));
+        m.Later(MoPubBinding.PlaySeconds, () => onRewardedVideoReceivedRewardEvent?.Invoke(new RewardedVideoData { adUnitId = adUnitId, amount = amount }));
         m.Later(MoPubBinding.PlaySeconds, () => onRewardedVideoClosedEvent?.Invoke(adUnitId));
     }
 
