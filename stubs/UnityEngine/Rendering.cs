@@ -15,11 +15,19 @@ namespace UnityEngine
         public RenderTexture targetTexture { get; set; }
         public void Render() { }
 
+        // The view's height at a depth in front of the camera.
+        float ViewHeight(float depth) { return 2f * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * depth; }
+
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float h = 2f * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * l.z;
+            float h = ViewHeight(l.z);
             return new Vector3(0.5f + l.x / (h * aspect), 0.5f + l.y / h, l.z);
+        }
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            float h = ViewHeight(position.z);
+            return transform.position + transform.rotation * new Vector3((position.x - 0.5f) * h * aspect, (position.y - 0.5f) * h, position.z);
         }
     }
 
