@@ -40,6 +40,7 @@ namespace UnityEngine
             loaded_ = null; loading_ = 0; assets_ = 0; pendingScene_ = null; LoadedScene = null;
             FrameStarting = null; FrameEnded = null;
             Time.Reset();
+            AudioListener.volume = 1f;
             Input.Reset();
             Application.Reset(dataPath);
             PlayerPrefs.Load();
@@ -203,6 +204,19 @@ namespace UnityEngine
             if (m == null) return;
             object r = Call(c, m, m.GetParameters().Length == 0 ? null : args);
             if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
+        }
+
+        internal static bool SendMessage(GameObject g, string message, object value)
+        {
+            bool found = false;
+            foreach (Component c in g.components_.ToList())
+            {
+                MethodInfo m = c is MonoBehaviour ? Method(c.GetType(), message) : null;
+                if (m == null) continue;
+                found = true;
+                Call(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
+            }
+            return found;
         }
 
         internal static object Call(object target, MethodInfo m, object[] args)

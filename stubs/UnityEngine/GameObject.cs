@@ -5,6 +5,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components_ = new List<Component>();
@@ -64,6 +66,13 @@ namespace UnityEngine
                 activeSelf_ = true;
                 if (activeInHierarchy) EngineHost.Activated(this);
             }
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            if (!EngineHost.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
