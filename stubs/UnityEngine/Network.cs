@@ -36,6 +36,15 @@ namespace UnityEngine
         public string error { get { return Result.error; } }
         public byte[] bytes { get { return Result.bytes; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
+        public Texture2D texture
+        {
+            get
+            {
+                var t = new Texture2D(8, 8);
+                t.LoadImage(bytes);
+                return t;
+            }
+        }
         public AssetBundle assetBundle
         {
             get
