@@ -1,0 +1,111 @@
+// Stand-in for the Unity engine: EventSystems (UIBehaviour, EventSystem, PointerEventData, handlers) and the finger the Player puts on the UI.
+using System;
+using System.Linq;
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void OnEnable() { }
+        protected virtual void OnDisable() { }
+        public virtual bool IsActive() { return isActiveAndEnabled; }
+        public bool IsDestroyed() { return this == null; }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+        protected override void OnEnable() { if (current == null) current = this; }
+        protected override void OnDisable() { if (current == this) current = null; }
+    }
+
+    public class PointerEventData
+    {
+        public enum InputButton { Left, Right, Middle }
+        public InputButton button { get; set; }
+        public Vector2 position { get; set; }
+        public Camera pressEventCamera { get { return null; } }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+
+    /// <summary>One finger on the screen, as the Player moves it: it feeds Input and, as Unity's input module does,
+    /// sends the pointer events to the UI object it is put on (when an EventSystem is active and no CanvasGroup blocks raycasts).</summary>
+    public static class PointerInput
+    {
+        const float DragThreshold = 10f;
+
+        /// <summary>Finger down on the target's centre for one frame, then up: pointer down, up and click.</summary>
+        public static void Tap(GameObject target) { Drag(target, Vector2.zero, 0f); }
+
+        /// <summary>Finger down on the target's centre, moved by delta (screen pixels) over the seconds, one step a frame, then up
+        /// (pointer up, click, end drag: Unity's order; a drag handled by another object than the press cancels the click).</summary>
+        public static void Drag(GameObject target, Vector2 delta, float seconds)
+        {
+            Vector2 start = target.transform.position;
+            var e = new PointerEventData { position = start };
+            bool ui = EventSystem.current != null && target.activeInHierarchy && CanvasGroup.Allow(target.transform, g => g.blocksRaycasts);
+            GameObject press = null, drag = null;
+            bool dragging = false;
+            Input.SetFinger(start);
+            if (ui)
+            {
+                press = Handler<IPointerDownHandler>(target);
+                Send<IPointerDownHandler>(press, h => h.OnPointerDown(e));
+                press = press ?? Handler<IPointerClickHandler>(target);
+                drag = Handler<IDragHandler>(target);
+                Send<IInitializePotentialDragHandler>(drag, h => h.OnInitializePotentialDrag(e));
+            }
+            EngineHost.Step();
+            int frames = seconds <= 0f ? 0 : Math.Max(1, (int)Math.Round(seconds / EngineHost.FrameTime));
+            for (int i = 1; i <= frames; i++)
+            {
+                float f = (float)i / frames;
+                e.position = new Vector2(start.x + delta.x * f, start.y + delta.y * f);
+                Input.SetFinger(e.position);
+                if (drag != null && !dragging && (e.position - start).magnitude >= DragThreshold)
+                {
+                    Send<IBeginDragHandler>(drag, h => h.OnBeginDrag(e));
+                    dragging = true;
+                }
+                if (dragging)
+                {
+                    if (press != drag) { Send<IPointerUpHandler>(press, h => h.OnPointerUp(e)); press = null; }
+                    Send<IDragHandler>(drag, h => h.OnDrag(e));
+                }
+                EngineHost.Step();
+            }
+            Input.ReleaseFinger();
+            Send<IPointerUpHandler>(press, h => h.OnPointerUp(e));
+            if (press != null && press == Handler<IPointerClickHandler>(target)) Send<IPointerClickHandler>(press, h => h.OnPointerClick(e));
+            if (dragging) Send<IEndDragHandler>(drag, h => h.OnEndDrag(e));
+            EngineHost.Step();
+        }
+
+        static T[] Handlers<T>(GameObject go)
+        {
+            return go == null ? new T[0] : go.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
+        }
+
+        // The first object up the parent chain that handles T (ExecuteEvents.GetEventHandler).
+        static GameObject Handler<T>(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent) if (Handlers<T>(t.gameObject).Length > 0) return t.gameObject;
+            return null;
+        }
+
+        static void Send<T>(GameObject go, Action<T> call)
+        {
+            foreach (T h in Handlers<T>(go))
+                try { call(h); } catch (Exception ex) { Debug.LogException(ex); }
+        }
+    }
+}
