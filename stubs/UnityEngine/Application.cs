@@ -206,3 +206,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
 }
+
+namespace UnityEngine.SceneManagement
+{
+    // Stand-in for the Unity engine's scene manager: the game imports the namespace; it loads scenes through Application.
+    public static class SceneManager { }
+}

@@ -22,6 +22,7 @@ namespace UnityEngine
         sealed class Reply { internal byte[] bytes = Array.Empty<byte>(); internal string error; }
         readonly Task<Reply> task_;
         readonly bool bundle_;
+        readonly int frame_ = Time.frameCount;
         AssetBundle assetBundle_;
 
         public WWW(string url) : this(url, Task.Run(() => Send(url, null)), false) { }
@@ -29,7 +30,8 @@ namespace UnityEngine
         WWW(string url, Task<Reply> task, bool bundle) { this.url = url; task_ = task; bundle_ = bundle; }
 
         public string url { get; private set; }
-        public bool isDone { get { return task_.IsCompleted; } }
+        // The game sees every request answered on the frame after it was made, so that a run repeats.
+        public bool isDone { get { return Time.frameCount > frame_ && task_.Wait(TimeSpan.FromSeconds(30)); } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !isDone; } }
         Reply Result { get { return isDone ? task_.Result : new Reply(); } }
