@@ -5,7 +5,7 @@ using SolvaVo.Collections;
 
 using UnityEngine;
 
-using Facebook.MiniJSON;
+using JalvaBex.MiniJSON;
 
 namespace CubeTube
 {

@@ -1256,7 +1256,7 @@ namespace CubeTube
             GameCollectable.Type type = _gameCollectable.type_;
             switch (type)
             {
-                case GameCollectable.Type.COIN:
+                case GameCollectable.Type.COINS:
                     {
                         GameSave.AddCoins(_gameCollectable.amount_);
 

@@ -5,7 +5,7 @@ public class MassWebViewExample: MonoBehaviour {
 	public void PreloadWebView()
 	{
 		string _url = "https://ads.example/ad";
-		SolvaVo.WebView.MassWebView.PreloadWebView(
+		MassWebView.PreloadWebView(
 			_url, 
 			Singleton<MassPack>.Instance.DefaultDeviceServerDataForm(),
 			() => {
@@ -19,7 +19,7 @@ public class MassWebViewExample: MonoBehaviour {
 
 	public void ShowWebView()
 	{
-		SolvaVo.WebView.MassWebView.ShowWebView(
+		MassWebView.ShowWebView(
 			() => {
 				Debug.Log("ShowWebView start");
 			},

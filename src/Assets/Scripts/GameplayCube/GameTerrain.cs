@@ -476,9 +476,9 @@ namespace CubeTubeHalf
 			{
 				_gameCube.StartFalling();
 			}
-			else if (elementTypeRR == GameTerrainElement.ElementType.WALL ||
-				elementTypeL == GameTerrainElement.ElementType.WALL ||
-				elementTypeLR == GameTerrainElement.ElementType.WALL)
+			else if (elementTypeRR == GameTerrainElement.ElementType.UNKNOWN ||
+				elementTypeL == GameTerrainElement.ElementType.UNKNOWN ||
+				elementTypeLR == GameTerrainElement.ElementType.UNKNOWN)
 			{
 				if (_gameCube.positionInRing_.y - _gameCube.radius_ < -_radius)
 				{

@@ -133,7 +133,7 @@ namespace CubeTube
                 {
                     for (int id = 0; id < TERRAIN_EDGE_NUMBER_SWING; id++)
                     {
-                        terrain.gameTerrainElements_[id].SetAnimationType(GameTerrainElement.AnimationType.ROTATE_LEFT);
+                        terrain.gameTerrainElements_[id].SetAnimationType(GameTerrainElement.ANIMATION_TYPE_MENU);
                     }
                 }
             }
@@ -149,7 +149,7 @@ namespace CubeTube
                     {
                         for (int id = 0; id < TERRAIN_EDGE_NUMBER_SWING; id++)
                         {
-                            terrain.gameTerrainElements_[id].SetAnimationType(GameTerrainElement.AnimationType.NONE);
+                            terrain.gameTerrainElements_[id].SetAnimationType(GameTerrainElement.ANIMATION_TYPE_NONE);
                         }
                     }
                 }
@@ -166,7 +166,7 @@ namespace CubeTube
                 {
                     for (int id = 0; id < TERRAIN_EDGE_NUMBER_SWING; id++)
                     {
-                        terrain.gameTerrainElements_[id].SetAnimationType(GameTerrainElement.AnimationType.ROTATE_RIGHT_NO_SOUND);
+                        terrain.gameTerrainElements_[id].SetAnimationType(GameTerrainElement.ANIMATION_TYPE_MENU_START);
                     }
                 }
             }
@@ -490,7 +490,7 @@ namespace CubeTube
                     (currentConfigStartPosition_ + id) % TERRAIN_EDGE_NUMBER, TERRAIN_EDGE_NUMBER,
                     terrain.positionStart_, terrain.positionEnd_,
                     terrain.rotationStart_, terrain.rotationEnd_,
-                    terrain.radiusStart_ , terrain.radiusEnd_, GameTerrainElement.AnimationType.NONE);
+                    terrain.radiusStart_ , terrain.radiusEnd_, GameTerrainElement.ANIMATION_TYPE_NONE);
 
                 AddAnimateTerrainElement(gameTerrainElement);
 

@@ -183,7 +183,7 @@ public class MainMenu : MonoBehaviour
 		MenuFlow.Instance.EventMenuButtonPressed();
 
 		QuaneRen.Log("MainMenu EventBackButtonPressed");
-		SolvaVo.Collections.Singleton<CubeTube.MassPack>.Instance.showNativeAlertDialog(MassText.Text("QuitAppTitle"), MassText.Text("QuitAppText"), MassText.Text("QuitAppButtonOk"), QuitAppButtonOk, MassText.Text("QuitAppButtonCancel"), null);
+		SolvaVo.Collections.Singleton<MassPack>.Instance.showNativeAlertDialog(MassText.Text("QuitAppTitle"), MassText.Text("QuitAppText"), MassText.Text("QuitAppButtonOk"), QuitAppButtonOk, MassText.Text("QuitAppButtonCancel"), null);
 	}
 
 	private void QuitAppButtonOk()
@@ -1339,7 +1339,7 @@ public class MainMenu : MonoBehaviour
 		}
 		else
 		{
-			MassPack.MopubBannerAd mopubBannerAd = SolvaVo.Collections.Singleton<CubeTube.MassPack>.Instance.GetMopupBannerAdFromId("Banner");
+			MassPack.MopubBannerAd mopubBannerAd = SolvaVo.Collections.Singleton<MassPack>.Instance.GetMopupBannerAdFromId("Banner");
 			if (mopubBannerAd == null)
 			{
 				bannerHeight = 0f;

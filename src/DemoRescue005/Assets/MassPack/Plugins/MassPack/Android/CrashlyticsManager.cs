@@ -26,12 +26,14 @@ public class CrashlyticsManager : MonoBehaviour
 		}
 
 		QuaneRen.Log("_InitializeCrashlytics 4");
+		#if (UNITY_ANDROID && !UNITY_EDITOR)
 		AndroidJavaRunnable	_runOnUiThread = delegate()
 		{
 			MassPack.androidMasspackPlugin_.Call("_InitializeCrashlytics");
 		};
 
 		MassPack.activityContext_.Call("runOnUiThread", _runOnUiThread);
+		#endif
 	}
 
 	public static void CrashlyticsCrash()
@@ -58,11 +60,13 @@ public class CrashlyticsManager : MonoBehaviour
 		}
 
 		QuaneRen.Log("_CrashlyticsCrash 4");
+		#if (UNITY_ANDROID && !UNITY_EDITOR)
 		AndroidJavaRunnable	_runOnUiThread = delegate()
 		{
 			MassPack.androidMasspackPlugin_.Call("_CrashlyticsCrash");
 		};
 		
 		MassPack.activityContext_.Call("runOnUiThread", _runOnUiThread);
+		#endif
 	}
 }

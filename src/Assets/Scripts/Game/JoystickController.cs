@@ -1,0 +1,7 @@
+// The half-tube cube's joystick input slot (not used by the game).
+using UnityEngine;
+
+namespace CubeTubeHalf
+{
+    public class JoystickController : MonoBehaviour { }
+}
