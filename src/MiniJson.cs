@@ -32,7 +32,7 @@ namespace JalvaBex.MiniJSON
                     return table;
                 case JsonValueKind.Array: return e.EnumerateArray().Select(Read).ToList();
                 case JsonValueKind.String: return e.GetString();
-                case JsonValueKind.Number: return e.TryGetInt64(out long l) ? l : e.GetDouble();
+                case JsonValueKind.Number: return e.TryGetInt64(out long l) ? l : (object)e.GetDouble();
                 case JsonValueKind.True: return true;
                 case JsonValueKind.False: return false;
                 default: return null;
