@@ -16,6 +16,7 @@ public class QuaneRen : MonoBehaviour
 
     public static void Log(string _text)
     {
+        Debug.Log(_text);
     }
 
     public static float GetFrameTime(float _time)
