@@ -19,8 +19,10 @@ namespace CubeTubePlayer
                     case "--seed": options.Seed = int.Parse(value); i++; break;
                     case "--scene": options.Scene = value; i++; break;
                     case "--script": script = value; i++; break;
+                    case "--developer": options.Developer = true; break;
+                    case "--platform": options.Platform = Enum.Parse<UnityEngine.RuntimePlatform>(value, true); i++; break;
                     case "--help":
-                        Console.WriteLine("dotnet run --project player [--data DIR] [--seed N] [--scene NAME] [--script FILE]");
+                        Console.WriteLine("dotnet run --project player [--data DIR] [--seed N] [--scene NAME] [--script FILE] [--developer] [--platform NAME]");
                         Console.WriteLine("commands: " + Session.CommandHelp);
                         return 0;
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;

@@ -9,7 +9,10 @@ namespace CubeTubePlayer
 
         public static void Register(Session session)
         {
-            EngineHost.RegisterScene("Boot", () => new GameObject("Boot"));
+            Application.platform = session.Options.Platform;
+            EngineHost.RegisterScene("Boot", BootScene);
+            EngineHost.RegisterScene("Loading", LoadingScene);
+            EngineHost.RegisterScene("MainMenuScene", () => MainMenuScene(session.Options.Developer));
         }
     }
 }

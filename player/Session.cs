@@ -11,6 +11,8 @@ namespace CubeTubePlayer
         public string DataPath = Path.Combine(Directory.GetCurrentDirectory(), "player-data");
         public int Seed;
         public string Scene = Scenes.First;
+        public bool Developer;
+        public RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
     }
 
     public sealed class Session : IDisposable
