@@ -48,8 +48,8 @@ namespace CubeTubePlayer
             m.startGameRentSkinButton_ = Btn("StartGameRentSkinButton", root, "PLAY", m.StartGame, 0, -250);
             m.remainingRentSkinCountText_ = Label("RemainingRentSkinCountText", m.startGameRentSkinButton_.transform, "", 0, -70);
             m.rentSkinButton_ = Btn("RentSkinButton", root, "RENT (VIDEO)", m.RentActiveSkin, 0, -250);
-            m.buySkinForCoinsButton_ = Btn("BuySkinForCoinsButton", root, "BUY", m.BuyActiveSkinForCoins, 0, -250);
-            m.buySkinForCoinsButtonText_ = Label("BuySkinForCoinsButtonText", m.buySkinForCoinsButton_.transform, "", 0, -70);
+            m.buySkinForCoinsButton_ = Btn("BuySkinForCoinsButton", root, null, m.BuyActiveSkinForCoins, 0, -250);
+            m.buySkinForCoinsButtonText_ = Label("BuySkinForCoinsButtonText", m.buySkinForCoinsButton_.transform, "");
             foreach (GameObject b in new[] { m.startGameButton_, m.startGameRentSkinButton_, m.rentSkinButton_, m.buySkinForCoinsButton_ })
                 b.AddComponent<Valleto_CustomButton>().TextField = b.GetComponentInChildren<Text>();
 
