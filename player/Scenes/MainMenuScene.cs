@@ -45,7 +45,6 @@ namespace CubeTubePlayer
 
             GameCamera gameCamera = cube.gameCamera_ = cameraObject.AddComponent<GameCamera>();
             gameCamera.target_ = cube;
-            gameCamera.gameTerrain_ = terrain;
             gameCamera.cameraAngleX_ = 10f;
             gameCamera.cameraPositionX_ = 1f;
             gameCamera.cameraMoveRight_ = 1f;
@@ -68,7 +67,6 @@ namespace CubeTubePlayer
             colors.TerrainColorSets = new[] { ColorSet(new Color(0.2f, 0.5f, 1f, 1f), new Color(1f, 0.2f, 0.3f, 1f)), ColorSet(new Color(1f, 0.6f, 0.1f, 1f), new Color(0.5f, 0f, 1f, 1f)) };
             colors.Kamera = camera;
             colors.TunelBg = backgroundRenderer.sharedMaterial;
-            colors.KameraBg = Build.Mat("KameraBg");
             colors.KameraGradient = Build.Mat("KameraGradient");
             colors.Gradient = Build.Go("Gradient", cameraObject.transform).transform;
             colors.TileDefault = p.TileDefault;
