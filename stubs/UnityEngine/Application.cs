@@ -206,3 +206,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
 }
+
+// The game imports this namespace but loads scenes through Application.LoadLevel.
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager { }
+}
