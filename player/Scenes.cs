@@ -13,6 +13,8 @@ namespace CubeTubePlayer
             EngineHost.RegisterScene("Boot", BootScene);
             EngineHost.RegisterScene("Loading", LoadingScene);
             EngineHost.RegisterScene("MainMenuScene", () => MainMenuScene(session.Options.Developer));
+            EngineHost.RegisterScene("CubeTubeHalf", CubeTubeHalfScene);
+            EngineHost.RegisterScene("MassPackSample", MassPackSampleScene);
         }
     }
 }

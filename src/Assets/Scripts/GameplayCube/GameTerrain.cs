@@ -55,6 +55,7 @@ namespace CubeTubeHalf
 		// Unity
 		void Start()
 		{
+			gameTerrainConfig_.Initialize();
 			RestartGame();
 		}
 		public void RestartGame()
