@@ -207,8 +207,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
 }
 
-// The game imports this namespace but loads scenes through Application.LoadLevel.
 namespace UnityEngine.SceneManagement
 {
+    // Stand-in for the Unity engine's scene manager: the game imports the namespace; it loads scenes through Application.
     public static class SceneManager { }
 }
