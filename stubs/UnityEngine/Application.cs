@@ -117,7 +117,7 @@ namespace UnityEngine
     public static class Resources
     {
         /// <summary>The folder the game's resources are read from (Assets/Resources beside the program by default).</summary>
-        public static string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string Folder = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources");
 
         public static Object Load(string path) { return Load(path, typeof(TextAsset)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
