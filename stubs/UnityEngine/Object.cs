@@ -155,13 +155,11 @@ namespace UnityEngine
             if (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsSubclassOf(typeof(Delegate)))
             {
                 if (t.Namespace != null && t.Namespace.StartsWith("System")) return v;
-                object copy = t.IsValueType ? v : Clone(v);
-                bool boxedChanged = false;
+                object copy = Clone(v);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    object fv = f.GetValue(copy);
-                    object nfv = CopyValue(fv, map, depth + 1);
-                    if (!ReferenceEquals(fv, nfv)) { if (t.IsValueType && !boxedChanged) { copy = Clone(v); boxedChanged = true; } f.SetValue(copy, nfv); }
+                    object fv = f.GetValue(copy), nfv = CopyValue(fv, map, depth + 1);
+                    if (!ReferenceEquals(fv, nfv)) f.SetValue(copy, nfv);
                 }
                 return copy;
             }
