@@ -50,10 +50,15 @@ namespace CubeTubePlayer
             m.rentSkinButton_ = Btn("RentSkinButton", root, "RENT (VIDEO)", m.RentActiveSkin, 0, -250);
             m.buySkinForCoinsButton_ = Btn("BuySkinForCoinsButton", root, null, m.BuyActiveSkinForCoins, 0, -250);
             m.buySkinForCoinsButtonText_ = Label("BuySkinForCoinsButtonText", m.buySkinForCoinsButton_.transform, "");
+            // These show what a tap on the carousel does (MainMenu.TapOnScreen): the tap goes through them to the swipe area.
             foreach (GameObject b in new[] { m.startGameButton_, m.startGameRentSkinButton_, m.rentSkinButton_, m.buySkinForCoinsButton_ })
+            {
                 b.AddComponent<Valleto_CustomButton>().TextField = b.GetComponentInChildren<Text>();
+                foreach (Graphic g in b.GetComponentsInChildren<Graphic>(true)) g.raycastTarget = false;
+            }
 
-            RectTransform bar = m.bottomMenu_ = Ui("BottomMenu", root, 720, 120, 0, -560);
+            // The game sets the bar's height above the screen's bottom edge (the banner's height, 0 without it).
+            RectTransform bar = m.bottomMenu_ = Ui("BottomMenu", Ui("BottomEdge", root, 720, 0, 0, -580), 720, 120);
             BottomOptionsMenu options = bar.gameObject.AddComponent<BottomOptionsMenu>();
             options.Pivot = Ui("Pivot", bar, 720, 120);
             options.StandardBtns = Ui("StandardButtons", options.Pivot, 600, 120).gameObject.AddComponent<CanvasGroup>();
@@ -65,6 +70,7 @@ namespace CubeTubePlayer
             GameObject sound = Btn("SoundButton", settings, null, m.SoundOnOffButton, -100, 0, 180);
             m.soundOnImage_ = Label("SoundOnImage", sound.transform, "SOUND ON").gameObject;
             m.soundOffImage_ = Label("SoundOffImage", sound.transform, "SOUND OFF").gameObject;
+            m.soundOnImage_.GetComponent<RectTransform>().sizeDelta = m.soundOffImage_.GetComponent<RectTransform>().sizeDelta = new Vector2(180, 80);
             Btn("RestorePurchasesButton", settings, "RESTORE", m.RestorePurchasesButton, 100, 0, 180);
             options.Button = (RectTransform)Btn("SettingsButton", bar, "SETTINGS", options.ChangeSettingsMenu, 300, 0, 120).transform;
             options.Icon = Ui("Icon", options.Button, 60, 60).gameObject.AddComponent<Image>();
@@ -199,7 +205,7 @@ namespace CubeTubePlayer
             RectTransform r = Ui(name, parent, w, 100, x, y);
             r.gameObject.AddComponent<Image>();
             r.gameObject.AddComponent<Button>().onClick.AddListener(click);
-            if (label != null) Label(name + "Text", r, label);
+            if (label != null) Label(name + "Text", r, label).rectTransform.sizeDelta = new Vector2(w, 80);
             return r.gameObject;
         }
     }

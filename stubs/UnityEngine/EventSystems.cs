@@ -38,7 +38,8 @@ namespace UnityEngine.EventSystems
     public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
 
     /// <summary>One finger on the screen, as the Player moves it: it feeds Input and, as Unity's input module does,
-    /// sends the pointer events to the UI object it is put on (when an EventSystem is active and no CanvasGroup blocks raycasts).</summary>
+    /// sends the pointer events to the UI object it is put on (when an EventSystem is active and no CanvasGroup blocks raycasts),
+    /// or, as Unity's raycaster does, to the topmost graphic that takes raycasts there (one drawn over it, or one under it when it takes none).</summary>
     public static class PointerInput
     {
         const float DragThreshold = 10f;
@@ -53,6 +54,12 @@ namespace UnityEngine.EventSystems
             Vector2 start = target.transform.position;
             var e = new PointerEventData { position = start };
             bool ui = EventSystem.current != null && target.activeInHierarchy && CanvasGroup.Allow(target.transform, g => g.blocksRaycasts);
+            GameObject top = ui ? Topmost(target.transform.root, start, null) : null;
+            if (top != null && top != target && !IsUnder(top.transform, target.transform))
+            {
+                if (Topmost(target.transform, start, null) != null || Handler<IPointerDownHandler>(top) == null && Handler<IPointerClickHandler>(top) == null) Debug.Log("[Input] the finger on " + target.name + " lands on " + top.name);
+                target = top;
+            }
             GameObject press = null, drag = null;
             bool dragging = false;
             Input.SetFinger(start);
@@ -88,6 +95,22 @@ namespace UnityEngine.EventSystems
             if (press != null && press == Handler<IPointerClickHandler>(target)) Send<IPointerClickHandler>(press, h => h.OnPointerClick(e));
             if (dragging) Send<IEndDragHandler>(drag, h => h.OnEndDrag(e));
             EngineHost.Step();
+        }
+
+        // The last drawn active raycast target under the point (draw order: the hierarchy, depth first).
+        static GameObject Topmost(Transform t, Vector2 point, GameObject hit)
+        {
+            if (!t.gameObject.activeInHierarchy) return hit;
+            UI.Graphic g = t.GetComponent<UI.Graphic>();
+            if (g != null && g.enabled && g.raycastTarget && t is RectTransform r && CanvasGroup.Allow(t, c => c.blocksRaycasts) && RectTransformUtility.RectangleContainsScreenPoint(r, point, null)) hit = t.gameObject;
+            for (int i = 0; i < t.childCount; i++) hit = Topmost(t.GetChild(i), point, hit);
+            return hit;
+        }
+
+        static bool IsUnder(Transform t, Transform parent)
+        {
+            for (; t != null; t = t.parent) if (t == parent) return true;
+            return false;
         }
 
         static T[] Handlers<T>(GameObject go)
