@@ -96,6 +96,10 @@ namespace CubeTubePlayer
             if (cube != null)
                 s.Append("cube: ").Append(Field(cube, "state_")).Append(", ").Append(Field(cube, "cubeState_"))
                  .Append(cube.IsAlive() ? ", alive" : ", dead").Append(", distance ").Append(cube.distance_.ToString("F1", CultureInfo.InvariantCulture)).AppendLine();
+            var half = UnityEngine.Object.FindObjectOfType<CubeTubeHalf.GameCube>();
+            if (half != null)
+                s.Append("half cube: ").Append(Field(half, "state_")).Append(", ").Append(Field(half, "cubeState_"))
+                 .Append(", ring ").Append(half.ringPosition_).Append(", angle ").Append(half.positionInRing_.x.ToString("F0", CultureInfo.InvariantCulture)).AppendLine();
             return s.ToString();
         }
 

@@ -123,8 +123,10 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type type)
         {
-            string file = new[] { ".json", ".txt", ".bytes", "" }.Select(e => Path.Combine(Folder, path + e)).FirstOrDefault(File.Exists);
+            string file = new[] { ".json", ".txt", ".bytes", ".prefab", "" }.Select(e => Path.Combine(Folder, path + e)).FirstOrDefault(File.Exists);
             if (file == null) return null;
+            // A prefab ships as a blank placeholder: an empty object named after it.
+            if (type == typeof(GameObject)) using (EngineHost.Prefabs()) return new GameObject(Path.GetFileName(path));
             string text = File.ReadAllText(file);
             if (type == typeof(TextAsset) || type == typeof(Object)) return new TextAsset(text) { name = Path.GetFileNameWithoutExtension(path) };
             if (!typeof(ScriptableObject).IsAssignableFrom(type)) return null;
