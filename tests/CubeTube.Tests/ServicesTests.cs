@@ -144,9 +144,10 @@ namespace CubeTube.Tests
             using var run = new PlayerRun();
             run.Do(Menu);
             Assert.Contains("AdFreeBuyConnectingFailureHidden", run.Do("tap AdFreeButton", "wait 1"));
+            Assert.Contains("showNativeAlertDialog _title: Quit", run.Do("key Escape"));
             Assert.Contains("RestorePurchaseConnectingFailureHidden", run.Do("tap SettingsButton", "wait 2", "tap RestorePurchasesButton", "wait 1"));
+            Assert.Contains("showNativeAlertDialog _title: Quit", run.Do("key Escape"));
             Assert.False(GameSave.IsAdFree());
-            Assert.Contains("[SummaryMenu]", run.Do("drag SwipeArea 0 0 0", "wait 5", "screen"));
         }
 
         [Fact]
