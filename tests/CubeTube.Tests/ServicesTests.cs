@@ -161,7 +161,7 @@ namespace CubeTube.Tests
                 using (var run = new PlayerRun())
                 {
                     run.Do(Menu);
-                    run.Do("tap StartGameButton", "wait 5", "tap ShareButton", "wait 1");
+                    Assert.DoesNotContain("Exception", run.Do("tap StartGameButton", "wait 5", "tap ShareButton", "wait 1"));
                     Assert.True(File.Exists(Path.Combine(run.Options.DataPath, "KubeSwing.jpg")));
                     Assert.Equal(0, shares);
                 }
