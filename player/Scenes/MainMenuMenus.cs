@@ -47,10 +47,15 @@ namespace CubeTubePlayer
             m.startGameButton_ = Btn("StartGameButton", root, "PLAY", m.StartGame, 0, -250);
             m.startGameRentSkinButton_ = Btn("StartGameRentSkinButton", root, "PLAY", m.StartGame, 0, -250);
             m.remainingRentSkinCountText_ = Label("RemainingRentSkinCountText", m.startGameRentSkinButton_.transform, "", 0, -70);
-            m.rentSkinButton_ = Btn("RentSkinButton", root, "RENT (VIDEO)", m.RentActiveSkin, 0, -250);
-            m.buySkinForCoinsButton_ = Btn("BuySkinForCoinsButton", root, null, m.BuyActiveSkinForCoins, 0, -250);
+            // Rent and buy have no click of their own (MainMenu.RentActiveSkin and BuyActiveSkinForCoins are empty):
+            // they lie on the swipe area, whose tap MainMenu.TapOnScreen routes by the active button.
+            m.rentSkinButton_ = Ui("RentSkinButton", m.swipeArea_, 400, 100, 0, -250).gameObject;
+            m.rentSkinButton_.AddComponent<Image>();
+            Label("RentSkinButtonText", m.rentSkinButton_.transform, "RENT (VIDEO)");
+            m.buySkinForCoinsButton_ = Ui("BuySkinForCoinsButton", m.swipeArea_, 400, 100, 0, -250).gameObject;
+            m.buySkinForCoinsButton_.AddComponent<Image>();
             m.buySkinForCoinsButtonText_ = Label("BuySkinForCoinsButtonText", m.buySkinForCoinsButton_.transform, "");
-            foreach (GameObject b in new[] { m.startGameButton_, m.startGameRentSkinButton_, m.rentSkinButton_, m.buySkinForCoinsButton_ })
+            foreach (GameObject b in new[] { m.startGameButton_, m.startGameRentSkinButton_ })
                 b.AddComponent<Valleto_CustomButton>().TextField = b.GetComponentInChildren<Text>();
 
             RectTransform bar = m.bottomMenu_ = Ui("BottomMenu", root, 720, 120, 0, -560);
