@@ -34,6 +34,8 @@ namespace UnityEngine
         /// <summary>A clean engine: no objects, no scenes, time 0, empty PlayerPrefs in the given data folder.</summary>
         public static void Reset(string dataPath)
         {
+            // The previous run quits first, as a player does: its scripts get OnDisable and OnDestroy, so none stays on a static event.
+            foreach (GameObject g in objects_.Where(o => o.transform.parent_ == null).ToList()) DestroyNow(g);
             foreach (GameObject g in objects_) g.destroyed_ = true;
             foreach (GameObject g in objects_) foreach (Component c in g.components_) c.destroyed_ = true;
             objects_.Clear(); behaviours_.Clear(); coroutines_.Clear(); invokes_.Clear(); toDestroy_.Clear(); loads_.Clear(); scenes_.Clear();
