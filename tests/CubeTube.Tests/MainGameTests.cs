@@ -1,0 +1,248 @@
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace CubeTube.Tests
+{
+    public class MainGameTests
+    {
+        // The main menu after loading, with the web-view ad of the first menu closed.
+        static PlayerRun AtMenu(PlayerRun run = null)
+        {
+            run = run ?? new PlayerRun();
+            run.Do("wait 8", "tap AdImageButton", "wait 1");
+            return run;
+        }
+
+        // The last number the output shows after the label ("ScoreText: 12", "coins 8", "distance 80.5").
+        static float Num(string output, string label)
+        {
+            return float.Parse(Regex.Matches(output, @"\b" + label + @":? (-?[\d.]+)").Last().Groups[1].Value, CultureInfo.InvariantCulture);
+        }
+
+        static void SetTiles(GameTerrainElement.ElementType type)
+        {
+            foreach (GameTerrainElement e in Object.FindObjectsOfType<GameTerrainElement>()) e.elementType_ = type;
+        }
+
+        [Fact]
+        public void BootAndLoadingShowTheMainMenu()
+        {
+            using var run = new PlayerRun();
+            string screen = run.Do("wait 8", "screen");
+            Assert.Matches(@"scene Boot loaded[\s\S]*scene Loading loaded[\s\S]*scene MainMenuScene loaded", run.Output);
+            Assert.Contains("[MainMenu]", screen);
+            Assert.Contains("button StartGameButton", screen);
+            Assert.Contains("CoinsText: 0", screen);
+        }
+
+        [Fact]
+        public void SwipingTheCarouselChangesTheSkinAndItsButtons()
+        {
+            using var run = AtMenu();
+            Assert.Contains("BuySkinForCoinsButtonText: 50", run.Do("drag SwipeArea -60 0 0.3", "wait 3", "screen"));
+            Assert.Contains("button StartGameButton", run.Do("drag SwipeArea 60 0 0.3", "wait 3", "screen"));
+            string wrapped = run.Do("drag SwipeArea 60 0 0.3", "wait 3", "screen");
+            Assert.Contains("RentSkinButtonText: RENT (VIDEO)", wrapped);
+            Assert.DoesNotContain("button StartGameButton", wrapped);
+        }
+
+        [Fact]
+        public void StartGameRunsTheCubeTouchesSwingItAndCoinsAreCollected()
+        {
+            using var run = AtMenu();
+            string early = run.Do("tap StartGameButton", "wait 2", "screen");
+            Assert.Contains("[GameHud]", early);
+            Assert.Matches(@"cube: ALIVE, \w+_FAST, alive", run.Do("touch 360 640", "screen"));
+            string later = run.Do("release", "wait 1", "screen");
+            Assert.True(Num(later, "ScoreText") > Num(early, "ScoreText"));
+            Assert.True(Num(later, "coins") > 0);
+        }
+
+        [Fact]
+        public void TheRunEndsInTheSummaryWithScoreAndSavedBest()
+        {
+            using var run = AtMenu();
+            string summary = run.Do("tap StartGameButton", "wait 13", "screen");
+            Assert.Contains("[SummaryMenu]", summary);
+            Assert.Contains("cube: DEATH_ANIMATION", summary);
+            float score = Num(summary, "ScoreText");
+            Assert.True(score > 0);
+            Assert.Equal(score, Num(summary, "BestScoreText"));
+            Assert.Contains("BestScore = " + score, run.Do("prefs"));
+        }
+
+        [Fact]
+        public void ContinueGoesBackToTheMainMenu()
+        {
+            using var run = AtMenu();
+            Assert.Contains("[SummaryMenu]", run.Do("tap StartGameButton", "wait 13", "screen"));
+            string menu = run.Do("tap ContinueButton", "wait 1", "screen");
+            Assert.DoesNotContain("[SummaryMenu]", menu);
+            Assert.Contains("[MainMenu]", menu);
+            Assert.Contains("button StartGameButton", menu);
+            Assert.Contains("cube: MENU", menu);
+        }
+
+        [Fact]
+        public void PauseFreezesTheCubeAndResumeCountsDown()
+        {
+            using var run = AtMenu();
+            string paused = run.Do("tap StartGameButton", "wait 2", "tap PauseButton", "wait 0.5", "screen");
+            Assert.Contains("[PauseMenu]", paused);
+            Assert.DoesNotContain("[GameHud]", paused);
+            Assert.Equal(Num(paused, "distance"), Num(run.Do("wait 2", "screen"), "distance"));
+            Assert.Contains("CountingDownText: 3", run.Do("tap ResumeButton", "wait 0.2", "screen"));
+            Assert.Contains("CountingDownText: 2", run.Do("wait 1", "screen"));
+            Assert.Equal(Num(paused, "distance"), Num(run.Do("wait 1", "screen"), "distance"));
+            string resumed = run.Do("wait 2", "screen");
+            Assert.Contains("[GameHud]", resumed);
+            Assert.True(Num(resumed, "distance") > Num(paused, "distance"));
+            Assert.Contains("[PauseMenu]", run.Do("focus false", "focus true", "wait 0.5", "screen"));
+        }
+
+        [Fact]
+        public void BuyingASkinSpendsItsCoinsAndTooFewShowAPopup()
+        {
+            using var run = AtMenu();
+            GameSave.AddCoins(30);
+            string popup = run.Do("drag SwipeArea -60 0 0.3", "wait 3", "tap BuySkinForCoinsButton", "wait 1", "screen");
+            Assert.Contains("Not enough gems", popup);
+            Assert.Equal(30, GameSave.GetCoins());
+            GameSave.AddCoins(30);
+            string bought = run.Do("tap OkButton", "wait 1", "tap BuySkinForCoinsButton", "wait 3", "screen");
+            Assert.Contains("CoinsText: 10", bought);
+            Assert.Contains("button StartGameButton", bought);
+            Assert.Contains("SkinUseNumber_1 = -1", run.Do("prefs"));
+        }
+
+        [Fact]
+        public void RentingASkinByVideoGrantsItsUses()
+        {
+            using var run = AtMenu();
+            string rented = run.Do("drag SwipeArea 60 0 0.3", "wait 3", "tap RentSkinButton", "wait 3", "screen");
+            Assert.Contains("RemainingRentSkinCountText: 3 games left", rented);
+            Assert.Contains("button StartGameRentSkinButton", rented);
+            Assert.Contains("SkinUseNumber_2 = 3", run.Do("prefs"));
+        }
+
+        [Fact]
+        public void SoundOffIsKeptForTheNextStart()
+        {
+            var run = AtMenu();
+            Assert.Contains("SoundOffImage: SOUND OFF", run.Do("tap SettingsButton", "tap SoundButton", "wait 1", "screen"));
+            using (run = AtMenu(run.Restart()))
+            {
+                Assert.Contains("SoundOffImage: SOUND OFF", run.Do("tap SettingsButton", "wait 1", "screen"));
+                Assert.True(GameSoundManager.Instance.audioMixer_.GetFloat("master_volume", out float volume));
+                Assert.Equal(-80f, volume);
+            }
+        }
+
+        [Fact]
+        public void ASecondStartShowsWhatTheFirstSaved()
+        {
+            var run = AtMenu();
+            float best = Num(run.Do("tap StartGameButton", "wait 13", "screen"), "BestScoreText");
+            run.Do("tap ContinueButton", "wait 1", "drag SwipeArea 60 0 0.3", "wait 3", "tap RentSkinButton", "wait 3");
+            int coins = GameSave.GetCoins();
+            using (run = run.Restart())
+            {
+                string menu = run.Do("wait 8", "screen");
+                Assert.Contains("CoinsText: " + coins, menu);
+                Assert.Contains("RemainingRentSkinCountText: 3 games left", menu);
+                Assert.Contains("BestScoreText: BEST " + best, run.Do("tap AdImageButton", "wait 1", "tap StartGameRentSkinButton", "wait 3", "screen"));
+            }
+        }
+
+        // Rules the jobs rest on.
+
+        [Fact]
+        public void AnEnemyTileKillsAndAHoleMakesTheCubeFallBothEndingTheRun()
+        {
+            var run = AtMenu();
+            run.Do("tap StartGameButton", "wait 2");
+            SetTiles(GameTerrainElement.ElementType.ENEMY);
+            Assert.Contains("cube: DEATH_ANIMATION", run.Do("wait 0.1", "screen"));
+            Assert.Contains("[SummaryMenu]", run.Do("wait 3", "screen"));
+            Assert.DoesNotContain("DieFall", run.Do("prefs"));
+            using (run = AtMenu(run.Restart()))
+            {
+                run.Do("tap StartGameButton", "wait 2");
+                SetTiles(GameTerrainElement.ElementType.EMPTY);
+                Assert.Contains("cube: DEATH_ANIMATION", run.Do("wait 0.1", "screen"));
+                Assert.Contains("[SummaryMenu]", run.Do("wait 3", "screen"));
+                string prefs = run.Do("prefs");
+                Assert.Contains("DieCrash = 1", prefs);
+                Assert.Contains("DieFall = 1", prefs);
+            }
+        }
+
+        [Fact]
+        public void CoinsCollectedAddToTheCoinsHeld()
+        {
+            using var run = AtMenu();
+            GameSave.AddCoins(5);
+            int collected = 0;
+            MenuFlow.Instance.gameRace_.gameCube_.AddCollideWithCollectableListener(() => collected++);
+            run.Do("tap StartGameButton", "wait 13", "tap ContinueButton", "wait 2");
+            Assert.True(collected > 0);
+            Assert.Equal(5 + collected, GameSave.GetCoins());
+            Assert.Equal(5 + collected, Num(run.Do("screen"), "CoinsText"));
+        }
+
+        [Fact]
+        public void TheBestScoreOnlyRises()
+        {
+            using var run = AtMenu();
+            float best = Num(run.Do("tap StartGameButton", "wait 13", "screen"), "ScoreText");
+            string second = run.Do("tap ContinueButton", "wait 1", "tap StartGameButton", "wait 13", "screen");
+            Assert.True(Num(second, "ScoreText") < best);
+            Assert.Equal(best, Num(second, "BestScoreText"));
+            Assert.DoesNotContain("NEW BEST", second);
+            Assert.Contains("BestScore = " + best, run.Do("prefs"));
+        }
+
+        [Fact]
+        public void ARentedSkinsUsesCountDownPerRunAndItGoesBackWhenUsedUp()
+        {
+            using var run = AtMenu();
+            run.Do("tap StartGameButton", "wait 13");
+            Assert.Contains("3 games left", run.Do("tap RentSkinButton", "wait 3", "screen"));
+            Assert.Equal(4, MenuFlow.Instance.mainMenu_.cubeSkins_.Count);
+            string[] oneRun = { "tap StartGameRentSkinButton", "wait 13", "tap ContinueButton", "wait 1", "screen" };
+            Assert.Contains("2 games left", run.Do(oneRun));
+            Assert.Contains("1 game left", run.Do(oneRun));
+            string usedUp = run.Do(oneRun);
+            Assert.Contains("button StartGameButton", usedUp);
+            Assert.DoesNotContain("games left", usedUp);
+            Assert.Equal(3, MenuFlow.Instance.mainMenu_.cubeSkins_.Count);
+            Assert.Contains("SkinUseNumber_3 = 0", run.Do("prefs"));
+        }
+
+        [Fact]
+        public void TheBackKeyInEachMenu()
+        {
+            using var run = AtMenu();
+            string menu = run.Do("key Escape", "wait 1", "screen");
+            Assert.Contains("showNativeAlertDialog _title: Quit", menu);
+            Assert.Contains("button StartGameButton", menu);
+            string hud = run.Do("tap StartGameButton", "wait 2", "key Escape", "wait 0.5", "screen");
+            Assert.Contains("[GameHud]", hud);
+            Assert.Contains("alive", hud);
+            Assert.Contains("CountingDownText", run.Do("tap PauseButton", "wait 0.5", "key Escape", "wait 0.5", "screen"));
+            Assert.Contains("[GameHud]", run.Do("wait 3.5", "screen"));
+            run.Do("wait 13");
+            string back = run.Do("key Escape", "wait 1", "screen");
+            Assert.DoesNotContain("[SummaryMenu]", back);
+            Assert.Contains("[MainMenu]", back);
+            Assert.Contains("Not enough gems", run.Do("drag SwipeArea -60 0 0.3", "wait 3", "tap BuySkinForCoinsButton", "wait 1", "screen"));
+            string closed = run.Do("key Escape", "wait 1", "screen");
+            Assert.DoesNotContain("[PopupOneButton]", closed);
+            Assert.DoesNotContain("showNativeAlertDialog", closed);
+            Assert.Contains("BuySkinForCoinsButtonText", closed);
+        }
+    }
+}
