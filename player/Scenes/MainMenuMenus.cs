@@ -47,15 +47,16 @@ namespace CubeTubePlayer
             m.startGameButton_ = Btn("StartGameButton", root, "PLAY", m.StartGame, 0, -250);
             m.startGameRentSkinButton_ = Btn("StartGameRentSkinButton", root, "PLAY", m.StartGame, 0, -250);
             m.remainingRentSkinCountText_ = Label("RemainingRentSkinCountText", m.startGameRentSkinButton_.transform, "", 0, -70);
-            m.rentSkinButton_ = Btn("RentSkinButton", root, "RENT (VIDEO)", m.RentActiveSkin, 0, -250);
-            m.buySkinForCoinsButton_ = Btn("BuySkinForCoinsButton", root, null, m.BuyActiveSkinForCoins, 0, -250);
+            // Rent and buy have no click of their own (MainMenu.RentActiveSkin and BuyActiveSkinForCoins are empty):
+            // they lie on the swipe area, whose tap MainMenu.TapOnScreen routes by the active button.
+            m.rentSkinButton_ = Ui("RentSkinButton", m.swipeArea_, 400, 100, 0, -250).gameObject;
+            m.rentSkinButton_.AddComponent<Image>();
+            Label("RentSkinButtonText", m.rentSkinButton_.transform, "RENT (VIDEO)");
+            m.buySkinForCoinsButton_ = Ui("BuySkinForCoinsButton", m.swipeArea_, 400, 100, 0, -250).gameObject;
+            m.buySkinForCoinsButton_.AddComponent<Image>();
             m.buySkinForCoinsButtonText_ = Label("BuySkinForCoinsButtonText", m.buySkinForCoinsButton_.transform, "");
-            // These show what a tap on the carousel does (MainMenu.TapOnScreen): the tap goes through them to the swipe area.
-            foreach (GameObject b in new[] { m.startGameButton_, m.startGameRentSkinButton_, m.rentSkinButton_, m.buySkinForCoinsButton_ })
-            {
+            foreach (GameObject b in new[] { m.startGameButton_, m.startGameRentSkinButton_ })
                 b.AddComponent<Valleto_CustomButton>().TextField = b.GetComponentInChildren<Text>();
-                foreach (Graphic g in b.GetComponentsInChildren<Graphic>(true)) g.raycastTarget = false;
-            }
 
             // The game sets the bar's height above the screen's bottom edge (the banner's height, 0 without it).
             RectTransform bar = m.bottomMenu_ = Ui("BottomMenu", Ui("BottomEdge", root, 720, 0, 0, -580), 720, 120);
