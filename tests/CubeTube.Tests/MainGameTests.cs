@@ -132,7 +132,7 @@ namespace CubeTube.Tests
         public void SoundOffIsKeptForTheNextStart()
         {
             var run = AtMenu();
-            Assert.Contains("SoundOffImage: SOUND OFF", run.Do("tap SettingsButton", "tap SoundButton", "wait 1", "screen"));
+            Assert.Contains("SoundOffImage: SOUND OFF", run.Do("tap SettingsButton", "wait 2", "tap SoundButton", "wait 1", "screen"));
             using (run = AtMenu(run.Restart()))
             {
                 Assert.Contains("SoundOffImage: SOUND OFF", run.Do("tap SettingsButton", "wait 1", "screen"));
