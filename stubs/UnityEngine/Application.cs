@@ -68,7 +68,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
     }
@@ -89,12 +88,9 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) { return values_.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return values_.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return values_.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
-        public static bool HasKey(string key) { return values_.ContainsKey(key); }
         public static void Save() { }
 
         /// <summary>The saved values, one "key = value" a line (the Player's `prefs` command).</summary>
@@ -110,7 +106,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
         public static ScriptableObject CreateInstance(Type t) { return (ScriptableObject)Activator.CreateInstance(t); }
     }
 
@@ -137,7 +132,6 @@ namespace UnityEngine
         }
 
         public static Object[] FindObjectsOfTypeAll(Type type) { return EngineHost.Find(type, true); }
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return (T[])EngineHost.Find(typeof(T), true); }
 
         // Fills an object's fields by name, as the engine deserializes an asset.
         static void Fill(object target, JsonElement json)

@@ -50,7 +50,6 @@ namespace UnityEngine
         }
 
         public static void RegisterScene(string name, Action build) { scenes_[name] = build; }
-        public static bool HasScene(string name) { return scenes_.ContainsKey(name); }
 
         /// <summary>Objects made inside this scope are assets (prefabs): no messages, not in the scene, never unloaded.</summary>
         public static IDisposable Prefabs() { assets_++; return new Scope(() => assets_--); }
@@ -81,8 +80,6 @@ namespace UnityEngine
             objects_.Add(g);
             if (loading_ > 0) loaded_.Add(g);
         }
-
-        internal static IEnumerable<GameObject> Objects() { return objects_.Where(g => !g.destroyed_ && !g.asset_); }
 
         internal static Object[] Find(Type t, bool all)
         {
@@ -243,8 +240,6 @@ namespace UnityEngine
             if (!co.done_) coroutines_.Add(co);
             return co;
         }
-
-        internal static void StopCoroutines(MonoBehaviour owner) { foreach (Coroutine c in coroutines_) if (c.owner_ == owner) c.done_ = true; }
 
         static void Advance(Coroutine co)
         {

@@ -53,7 +53,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return up_.Contains(key); }
         public static int touchCount { get { return touches_.Length; } }
         public static Touch GetTouch(int index) { return touches_[index]; }
-        public static Touch[] touches { get { return (Touch[])touches_.Clone(); } }
         public static Vector3 mousePosition { get { return lastFinger_; } }
         public static bool GetMouseButton(int button) { return button == 0 && fingerWasDown_; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && touches_.Length > 0 && touches_[0].phase == TouchPhase.Began; }

@@ -13,7 +13,6 @@ namespace UnityEngine
         string name_;
 
         public virtual string name { get { return name_; } set { name_ = value; } }
-        public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override bool Equals(object o) { return base.Equals(o); }
         public override int GetHashCode() { return base.GetHashCode(); }
@@ -33,7 +32,6 @@ namespace UnityEngine
             if (IsNull(o)) return;
             EngineHost.DestroyLater(o, delay);
         }
-        public static void DestroyImmediate(Object o) { if (!IsNull(o)) EngineHost.DestroyNow(o); }
         public static void DontDestroyOnLoad(Object o)
         {
             GameObject go = o as GameObject ?? (o as Component)?.gameObject;
@@ -46,21 +44,6 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type t) { return EngineHost.Find(t, false); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Instantiate(original);
-            Transform t = o is GameObject g ? g.transform : ((Component)o).transform;
-            t.position = position; t.rotation = rotation;
-            return o;
-        }
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            Object o = Instantiate(original);
-            Transform t = o is GameObject g ? g.transform : (o as Component)?.transform;
-            if (t != null) t.SetParent(parent, false);
-            return o;
-        }
         public static Object Instantiate(Object original)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;

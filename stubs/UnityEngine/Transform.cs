@@ -73,7 +73,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() { if (parent_ != null) { parent_.children_.Remove(this); parent_.children_.Add(this); } }
-        public void SetAsFirstSibling() { if (parent_ != null) { parent_.children_.Remove(this); parent_.children_.Insert(0, this); } }
     }
 
     public partial class RectTransform : Transform { }
