@@ -50,7 +50,7 @@ namespace UnityEngine
         public static int AttachCurrentThread() { return 0; }
     }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+    public enum FullScreenMovieControlMode { CancelOnInput, Hidden }
 
     public static class Handheld
     {

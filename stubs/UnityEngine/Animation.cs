@@ -39,7 +39,6 @@ namespace UnityEngine
         public void CrossFade(int stateHashName, float normalizedTransitionDuration) { state_ = stateHashName; }
         public void SetBool(int id, bool value) { parameters_[id] = value ? 1f : 0f; }
         public void SetTrigger(int id) { parameters_[id] = 1f; }
-        public void SetFloat(int id, float value) { parameters_[id] = value; }
         public float GetFloat(int id) { parameters_.TryGetValue(id, out float v); return v; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { shortNameHash = state_, normalizedTime = 1f }; }

@@ -21,25 +21,22 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        public enum InputButton { Left, Right, Middle }
+        public enum InputButton { Left }
         public InputButton button { get; set; }
         public Vector2 position { get; set; }
         public Camera pressEventCamera { get { return null; } }
     }
 
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IInitializePotentialDragHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+    public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IScrollHandler { void OnScroll(PointerEventData eventData); }
 
-    /// <summary>One finger on the screen, as the Player moves it: it feeds Input and, as Unity's input module does,
-    /// sends the pointer events to the UI object it is put on (when an EventSystem is active and no CanvasGroup blocks raycasts),
-    /// or, as Unity's raycaster does, to the topmost graphic that takes raycasts there (one drawn over it, or one under it when it takes none).</summary>
+    // One finger moved by the Player: feeds Input and sends the pointer events to the topmost raycast target at the object, as Unity's input module does.
     public static class PointerInput
     {
         const float DragThreshold = 10f;
@@ -47,8 +44,7 @@ namespace UnityEngine.EventSystems
         /// <summary>Finger down on the target's centre for one frame, then up: pointer down, up and click.</summary>
         public static void Tap(GameObject target) { Drag(target, Vector2.zero, 0f); }
 
-        /// <summary>Finger down on the target's centre, moved by delta (screen pixels) over the seconds, one step a frame, then up
-        /// (pointer up, click, end drag: Unity's order; a drag handled by another object than the press cancels the click).</summary>
+        /// <summary>Finger down on the target's centre, moved by delta pixels over the seconds, then up (Unity's event order).</summary>
         public static void Drag(GameObject target, Vector2 delta, float seconds)
         {
             Vector2 start = target.transform.position;
