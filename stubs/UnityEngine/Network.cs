@@ -13,7 +13,7 @@ namespace UnityEngine
         public void AddField(string fieldName, string value) { fields_.Add(new KeyValuePair<string, string>(fieldName, value)); }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         /// <summary>Host name to base address (e.g. "http://127.0.0.1:5123/"); a mapped URL keeps its path and query.</summary>
         public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -55,7 +55,6 @@ namespace UnityEngine
                 return assetBundle_;
             }
         }
-        public void Dispose() { }
 
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {

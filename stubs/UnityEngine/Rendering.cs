@@ -57,7 +57,6 @@ namespace UnityEngine
             if (index >= weights_.Length) Array.Resize(ref weights_, index + 1);
             weights_[index] = value;
         }
-        public float GetBlendShapeWeight(int index) { return index < weights_.Length ? weights_[index] : 0f; }
     }
 
     public class TrailRenderer : Renderer
@@ -76,9 +75,7 @@ namespace UnityEngine
 
         public Material(Shader shader) { name = shader?.name; colors_ = new Dictionary<string, Color>(); }
         public Material(Material source) { name = source.name; colors_ = new Dictionary<string, Color>(source.colors_); }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetColor(string name, Color value) { colors_[name] = value; }
-        public Color GetColor(string name) { colors_.TryGetValue(name, out Color c); return c; }
     }
 
     public struct Bounds
