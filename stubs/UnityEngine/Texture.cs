@@ -105,8 +105,7 @@ namespace UnityEngine
             return ~c;
         }
 
-        // A blank (mid-grey) baseline greyscale JPEG of the texture's size: Huffman tables with one
-        // 1-bit code each, so every 8x8 block is the two bits "DC 0, end of block".
+        // A blank (mid-grey) greyscale JPEG of the texture's size: every 8x8 block is the two bits "DC 0, end of block".
         public byte[] EncodeToJPG()
         {
             var j = new MemoryStream();

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender, MaxUpdateValue }
+    public enum CanvasUpdate { }
 
     public interface ICanvasElement
     {
@@ -63,8 +63,6 @@ namespace UnityEngine.Events
     {
         UnityAction calls_;
         public void AddListener(UnityAction call) { calls_ += call; }
-        public void RemoveListener(UnityAction call) { calls_ -= call; }
-        public void RemoveAllListeners() { calls_ = null; }
         public void Invoke() { calls_?.Invoke(); }
     }
 }
