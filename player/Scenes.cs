@@ -9,7 +9,6 @@ namespace CubeTubePlayer
 
         public static void Register(Session session)
         {
-            Application.platform = session.Options.Platform;
             EngineHost.RegisterScene("Boot", BootScene);
             EngineHost.RegisterScene("Loading", LoadingScene);
             EngineHost.RegisterScene("MainMenuScene", () => MainMenuScene(session.Options.Developer));

@@ -94,18 +94,17 @@ namespace CubeTubePlayer
             s.Append("coins ").Append(CubeTube.GameSave.GetCoins()).Append(", best score ").Append(CubeTube.GameSave.GetBestScore()).AppendLine();
             var cube = UnityEngine.Object.FindObjectOfType<CubeTube.GameCube>();
             if (cube != null)
-                s.Append("cube: ").Append(Field(cube, "state_")).Append(", ").Append(Field(cube, "cubeState_"))
-                 .Append(cube.IsAlive() ? ", alive" : ", dead").Append(", distance ").Append(cube.distance_.ToString("F1", CultureInfo.InvariantCulture)).AppendLine();
+                s.Append("cube: ").Append(States(cube)).Append(cube.IsAlive() ? ", alive" : ", dead").Append(", distance ").Append(cube.distance_.ToString("F1", CultureInfo.InvariantCulture)).AppendLine();
             var half = UnityEngine.Object.FindObjectOfType<CubeTubeHalf.GameCube>();
             if (half != null)
-                s.Append("half cube: ").Append(Field(half, "state_")).Append(", ").Append(Field(half, "cubeState_"))
-                 .Append(", ring ").Append(half.ringPosition_).Append(", angle ").Append(half.positionInRing_.x.ToString("F0", CultureInfo.InvariantCulture)).AppendLine();
+                s.Append("half cube: ").Append(States(half)).Append(", ring ").Append(half.ringPosition_).Append(", angle ").Append(half.positionInRing_.x.ToString("F0", CultureInfo.InvariantCulture)).AppendLine();
             return s.ToString();
         }
 
-        static object Field(object o, string name)
+        static string States(object cube)
         {
-            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(o);
+            object Field(string name) => cube.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(cube);
+            return Field("state_") + ", " + Field("cubeState_");
         }
 
         static void Describe(GameObject go, StringBuilder s)

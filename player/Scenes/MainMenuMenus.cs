@@ -47,8 +47,7 @@ namespace CubeTubePlayer
             m.startGameButton_ = Btn("StartGameButton", root, "PLAY", m.StartGame, 0, -250);
             m.startGameRentSkinButton_ = Btn("StartGameRentSkinButton", root, "PLAY", m.StartGame, 0, -250);
             m.remainingRentSkinCountText_ = Label("RemainingRentSkinCountText", m.startGameRentSkinButton_.transform, "", 0, -70);
-            // Rent and buy have no click of their own (MainMenu.RentActiveSkin and BuyActiveSkinForCoins are empty):
-            // they lie on the swipe area, whose tap MainMenu.TapOnScreen routes by the active button.
+            // Rent and buy have no click of their own: they lie on the swipe area, whose tap MainMenu.TapOnScreen routes by the active button.
             m.rentSkinButton_ = Ui("RentSkinButton", m.swipeArea_, 400, 100, 0, -250).gameObject;
             m.rentSkinButton_.AddComponent<Image>();
             Label("RentSkinButtonText", m.rentSkinButton_.transform, "RENT (VIDEO)");

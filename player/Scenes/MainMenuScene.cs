@@ -21,10 +21,7 @@ namespace CubeTubePlayer
 
             GameObject cameraObject = Build.Go("GameCamera");
             Camera camera = cameraObject.AddComponent<Camera>();
-            GameObject background = Build.Go("Background", cameraObject.transform);
-            background.AddComponent<MeshFilter>().sharedMesh = p.Quad;
-            MeshRenderer backgroundRenderer = background.AddComponent<MeshRenderer>();
-            backgroundRenderer.sharedMaterial = Build.Mat("TunelBg");
+            GameObject background = p.Model("Background", Build.Mat("TunelBg"), cameraObject.transform);
             QuadFillScreen fill = background.AddComponent<QuadFillScreen>();
             fill.camera_ = camera;
             fill.distance_ = 100f;
@@ -66,7 +63,7 @@ namespace CubeTubePlayer
             GameTerrainColors colors = Build.Go("GameTerrainColors").AddComponent<GameTerrainColors>();
             colors.TerrainColorSets = new[] { ColorSet(new Color(0.2f, 0.5f, 1f, 1f), new Color(1f, 0.2f, 0.3f, 1f)), ColorSet(new Color(1f, 0.6f, 0.1f, 1f), new Color(0.5f, 0f, 1f, 1f)) };
             colors.Kamera = camera;
-            colors.TunelBg = backgroundRenderer.sharedMaterial;
+            colors.TunelBg = background.GetComponent<MeshRenderer>().sharedMaterial;
             colors.KameraGradient = Build.Mat("KameraGradient");
             colors.Gradient = Build.Go("Gradient", cameraObject.transform).transform;
             colors.TileDefault = p.TileDefault;

@@ -45,9 +45,9 @@ namespace CubeTubePlayer
             }
         }
 
-        GameObject Model(string name, Material m)
+        internal GameObject Model(string name, Material m, Transform parent = null)
         {
-            GameObject g = Build.Go(name);
+            GameObject g = Build.Go(name, parent);
             g.AddComponent<MeshFilter>().sharedMesh = Quad;
             g.AddComponent<MeshRenderer>().sharedMaterial = m;
             return g;
@@ -59,8 +59,7 @@ namespace CubeTubePlayer
             GameTerrainElement e = g.AddComponent<GameTerrainElement>();
             e.elementType_ = type;
             e.id_ = (int)type;
-            e.meshFilter2_ = Model("Mesh", m).GetComponent<MeshFilter>();
-            e.meshFilter2_.transform.SetParent(g.transform, false);
+            e.meshFilter2_ = Model("Mesh", m, g.transform).GetComponent<MeshFilter>();
             return g;
         }
 
@@ -78,10 +77,8 @@ namespace CubeTubePlayer
             GameObject g = Build.Go("Cube" + name);
             g.AddComponent<Animator>();
             GameCubeSkin s = g.AddComponent<GameCubeSkin>();
-            s.cubeRenderer_ = Model("Body", Plain).GetComponent<Renderer>();
-            s.cubeGlowRenderer_ = Model("Glow", Plain).GetComponent<Renderer>();
-            s.cubeRenderer_.transform.SetParent(g.transform, false);
-            s.cubeGlowRenderer_.transform.SetParent(g.transform, false);
+            s.cubeRenderer_ = Model("Body", Plain, g.transform).GetComponent<Renderer>();
+            s.cubeGlowRenderer_ = Model("Glow", Plain, g.transform).GetComponent<Renderer>();
             s.trailTarget_ = Build.Go("TrailTarget", g.transform).transform;
             s.quadPosition_ = Build.Go("QuadPosition", g.transform).transform;
             s.quad_ = Build.Go("Quad", g.transform).transform;
@@ -92,11 +89,10 @@ namespace CubeTubePlayer
     /// <summary>Small helpers for building scene objects as the editor held them.</summary>
     static class Build
     {
-        public static GameObject Go(string name, Transform parent = null, bool active = true)
+        public static GameObject Go(string name, Transform parent = null)
         {
             var g = new GameObject(name);
             if (parent != null) g.transform.SetParent(parent, false);
-            g.SetActive(active);
             return g;
         }
 

@@ -1,5 +1,4 @@
-// Stand-in for the company's game server (config, web-view ad, patcher, purchase verification).
-// Answers on 127.0.0.1 from the JSON files in data/, routed by path only.
+// Stand-in for the company's game server (config, web-view ad, patcher, purchase verification): answers on 127.0.0.1 from data/*.json by path.
 using System;
 using System.IO;
 using System.Net;
