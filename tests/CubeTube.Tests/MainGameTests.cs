@@ -244,5 +244,15 @@ namespace CubeTube.Tests
             Assert.DoesNotContain("showNativeAlertDialog", closed);
             Assert.Contains("BuySkinForCoinsButtonText", closed);
         }
+
+        [Fact]
+        public void TheTubeReusesItsReleasedTilesRunAfterRun()
+        {
+            using var run = AtMenu();
+            run.Do("tap StartGameButton", "wait 13", "tap ContinueButton", "wait 2");
+            int first = Resources.FindObjectsOfTypeAll(typeof(GameTerrainElement)).Length;
+            run.Do("tap StartGameButton", "wait 13", "tap ContinueButton", "wait 2");
+            Assert.Equal(first, Resources.FindObjectsOfTypeAll(typeof(GameTerrainElement)).Length);
+        }
     }
 }
