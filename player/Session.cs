@@ -42,6 +42,7 @@ namespace CubeTubePlayer
             {
                 session.server_ = GameServerStandIn.Start();
                 foreach (string host in session.server_.Hosts) WWW.HostMap[host] = session.server_.BaseAddress;
+                WWW.HostMap[GameServerStandIn.GraphHost] = session.server_.BaseAddress + GameServerStandIn.GraphHost + "/";
             }
             Scenes.Register(session);
             EngineHost.LoadSceneNow(options.Scene);

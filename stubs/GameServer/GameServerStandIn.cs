@@ -1,15 +1,17 @@
 // Stand-in for the company's game server (config, web-view ad, patcher, purchase verification): answers on 127.0.0.1 from data/*.json by path.
+// It also stands in for Facebook's picture endpoint: the signed-in user's photo is a blank picture.
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace GameServer
 {
     public class GameServerStandIn : IDisposable
     {
-        // 1x1 white PNG served for every /images/... request.
+        // 1x1 white PNG served for every /images/... request and as every Facebook user's photo.
         static readonly byte[] BlankPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGP4DwQACfsD/fteaysAAAAASUVORK5CYII=");
 
@@ -18,6 +20,8 @@ namespace GameServer
 
         public string BaseAddress { get; }
         public string[] Hosts { get; } = { "game-config.example", "adserver.example", "ads.example", "game-server.example" };
+        /// <summary>Facebook's Graph API host, mapped to BaseAddress + GraphHost + "/": only its /{id}/picture answers.</summary>
+        public const string GraphHost = "graph.facebook.com";
 
         GameServerStandIn(HttpListener listener, string baseAddress, string dataDir)
         {
@@ -79,7 +83,7 @@ namespace GameServer
                 {
                     status = 405;
                 }
-                else if (path.StartsWith("/images/", StringComparison.Ordinal))
+                else if (path.StartsWith("/images/", StringComparison.Ordinal) || Regex.IsMatch(path, "^/" + Regex.Escape(GraphHost) + "/[^/]+/picture$"))
                 {
                     body = BlankPng;
                     type = "image/png";

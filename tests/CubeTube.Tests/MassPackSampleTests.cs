@@ -64,14 +64,17 @@ namespace CubeTube.Tests
         }
 
         [Fact]
-        public void FacebookInitLoginScoreFriendsAndInviteAnswer()
+        public void FacebookInitLoginScoreFriendsInviteAndPhotoAnswer()
         {
             using var run = new PlayerRun("MassPackSample");
-            string fb = string.Concat(new[] { "FacebookInit", "FacebookLogin", "FacebookSendScore", "FacebookGetFriendsScores", "FacebookInvite" }.Select(b => Tap(run, b)));
+            Assert.Contains("GetProfilePhotoError _errorCode: 0", Tap(run, "FacebookGetUserPhoto"));   // not initialized
+            string fb = string.Concat(new[] { "FacebookInit", "FacebookLogin", "FacebookSendScore", "FacebookGetFriendsScores", "FacebookInvite", "FacebookGetUserPhoto" }.Select(b => Tap(run, b)));
             Assert.Contains("FacebookInitSuccess", fb);
             Assert.Contains("FacebookLoginSuccess", fb);
             Assert.Contains("1. id: 100000000000001 name: Local Player score: 40", fb);
             Assert.Contains("FacebookInviteSuccess", fb);
+            Assert.Contains("GetProfilePhotoSuccess _id: 100000000000001", fb);
+            Assert.Equal(new Rect(0, 0, 1, 1), UnityEngine.Object.FindObjectOfType<MassPackTest>().userProfilePhoto_.sprite.rect);
         }
 
         [Fact]
