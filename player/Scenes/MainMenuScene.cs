@@ -44,7 +44,7 @@ namespace CubeTubePlayer
             gameCamera.target_ = cube;
             gameCamera.cameraAngleX_ = 10f;
             gameCamera.cameraPositionX_ = 1f;
-            gameCamera.cameraMoveRight_ = 1f;
+            gameCamera.cameraMoveRight_ = 60f;
             gameCamera.menuCameraPosition_ = new Vector3(0f, -1f, -12f);
             gameCamera.menuCameraRotationAngles_ = new Vector3(5f, 0f, 0f);
 

@@ -291,22 +291,23 @@ public class GameTerrainElement : MonoBehaviour
 
 			// normals
 			float r = 1/_radiusStart;
+			float rEnd = 1/_radiusEnd;
 
 			_normal0.x = (_positionStart.x - _positionCenter.x - point0.x)*r;
 			_normal0.y = (_positionStart.y - _positionCenter.y - point0.y)*r;
 			_normal0.z = (_positionStart.z - _positionCenter.z - point0.z)*r;
 			
-			_normal1.x = (_positionEnd.x - _positionCenter.x - point1.x)*r;
-			_normal1.y = (_positionEnd.y - _positionCenter.y - point1.y)*r;
-			_normal1.z = (_positionEnd.z - _positionCenter.z - point1.z)*r;
+			_normal1.x = (_positionEnd.x - _positionCenter.x - point1.x)*rEnd;
+			_normal1.y = (_positionEnd.y - _positionCenter.y - point1.y)*rEnd;
+			_normal1.z = (_positionEnd.z - _positionCenter.z - point1.z)*rEnd;
 			
 			_normal2.x = (_positionStart.x - _positionCenter.x - point2.x)*r;
 			_normal2.y = (_positionStart.y - _positionCenter.y - point2.y)*r;
 			_normal2.z = (_positionStart.z - _positionCenter.z - point2.z)*r;
 			
-			_normal3.x = (_positionEnd.x - _positionCenter.x - point3.x)*r;
-			_normal3.y = (_positionEnd.y - _positionCenter.y - point3.y)*r;
-			_normal3.z = (_positionEnd.z - _positionCenter.z - point3.z)*r;
+			_normal3.x = (_positionEnd.x - _positionCenter.x - point3.x)*rEnd;
+			_normal3.y = (_positionEnd.y - _positionCenter.y - point3.y)*rEnd;
+			_normal3.z = (_positionEnd.z - _positionCenter.z - point3.z)*rEnd;
 
 			// posStart
 			_temp1.x = point2.x-point0.x;

@@ -387,6 +387,7 @@ namespace CubeTube
                     break;
                 case State.END:
                     stateProgress_ = stateTimer_ / FADE_TIMER;
+                    SetFadeImage();
 
                     if (stateTimer_ >= FADE_TIMER)
                     {

@@ -66,10 +66,10 @@ namespace CubeTube
 			float centerPositionOnScreen = 0.5f - positionOnScreenMax_ / aspectRatioNormalized;
 
 			if (cubeViewportPoint.x < centerPositionOnScreen) {
-				float cameraMoveRight = (cubeViewportPoint.x - centerPositionOnScreen) * cameraMoveRight_;
+				float cameraMoveRight = (cubeViewportPoint.x - centerPositionOnScreen) * cameraMoveRight_ * _time;
 				currentCameraRight_ += cameraMoveRight;
 			} else if (cubeViewportPoint.x > (1.0f - centerPositionOnScreen)) {
-				float cameraMoveLeft = (cubeViewportPoint.x - (1.0f - centerPositionOnScreen)) * cameraMoveRight_;
+				float cameraMoveLeft = (cubeViewportPoint.x - (1.0f - centerPositionOnScreen)) * cameraMoveRight_ * _time;
 				currentCameraRight_ += cameraMoveLeft;
 			}
 		}

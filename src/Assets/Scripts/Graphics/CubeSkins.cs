@@ -36,6 +36,10 @@ public class CubeSkins : MonoBehaviour
 
 	private void OnEnable ()
 	{
+#if UNITY_EDITOR
+		if (!Application.isPlaying && !RunInEditor)
+			return;
+#endif
 		LoadCubeSkin (LoadCubeAtStart,ColorIdAtStart);
 	}
 	

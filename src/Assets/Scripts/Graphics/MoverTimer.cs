@@ -115,7 +115,7 @@ public class MoverTimer : MonoBehaviour
 		
 		if(_endPercent != _startPercent)
 		{
-			moveTime_ = _time * (_activePercent - _startPercent)/(_endPercent-_startPercent);
+			moveTime_ = _time * (0.5f - Mathf.Sin(Mathf.Asin(1f - 2f * (_activePercent - _startPercent)/(_endPercent-_startPercent)) / 3f));
 		}else{
 			moveTime_ = 0;
 		}

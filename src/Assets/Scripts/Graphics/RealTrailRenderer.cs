@@ -88,6 +88,9 @@ public class RealTrailRenderer : MonoBehaviour {
 
 		this.ResetTrail();
 	}
+	void OnDestroy () {
+		Destroy(this.mesh);
+	}
 	public void ResetTrail()
 	{
 		activeTime_ = 0.0f;

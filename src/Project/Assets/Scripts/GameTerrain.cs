@@ -159,7 +159,7 @@ namespace CubeTube
         //--------------------------------------------------------------------------------------------------------------
         public void StartMenuStart()
         {
-            for (int i = startTerrainNumber_; i < TERRAIN_EDGE_NUMBER; i++)
+            for (int i = startTerrainNumber_; i < endTerrainNumber_; i++)
             {
                 TerrainRingElement terrain = GetTerrainRingElement(i);
                 if (terrain != null)
