@@ -60,7 +60,7 @@ public class MassPackDownloadObb : MonoBehaviour
         // Check if the expansion file is already downloaded!
         string mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
         if (mainPath == null) {
-            StartObbDownload();
+            CheckStartDownload();
         } else {
             StartNextScene();
         }
