@@ -91,6 +91,9 @@ public class MassPack : Singleton<MassPack> {
         OnEnableNotification();
     }
     private void OnDisable() {
+        OnDisableMopub();
+        OnDisableTapjoy();
+        OnDisableNotification();
     }
     private void OnApplicationPause(bool pause) {
         OnApplicationPauseNotification(pause);
@@ -636,11 +639,12 @@ public class MassPack : Singleton<MassPack> {
             return;
         }
 
-        _id = GetGameCenterAchievementIdAndroid(_id);
-        if (_id == null) {
+        string achievementId = GetGameCenterAchievementIdAndroid(_id);
+        if (achievementId == null) {
             EventMassPackGameCenterReportAchievementProgressError(_id, 15);
             return;
         }
+        _id = achievementId;
 
         if (Social.localUser.authenticated) {
             _GameCenterReportAchievementProgressAndroid(_id, _progress);
@@ -800,11 +804,12 @@ public class MassPack : Singleton<MassPack> {
             return;
         }
 
-        _id = GetGameCenterAchievementIdAmazon(_id);
-        if (_id == null) {
+        string achievementId = GetGameCenterAchievementIdAmazon(_id);
+        if (achievementId == null) {
             EventMassPackGameCenterReportAchievementProgressError(_id, 15);
             return;
         }
+        _id = achievementId;
 
         if (Social.localUser.authenticated) {
             _GameCenterReportAchievementProgressAmazon(_id, _progress);

@@ -131,7 +131,7 @@ namespace BrataDor.GooglePlay
 			}
 		}
 		
-		public void OnAppplicationQuit()
+		public void OnApplicationQuit()
 		{
 			GooglePlayBinding.OnDestroy();
 		}

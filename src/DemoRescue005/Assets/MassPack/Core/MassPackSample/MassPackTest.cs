@@ -476,7 +476,8 @@ public class MassPackTest : MonoBehaviour
 		yield return null;
 
 		// объект GameObject
-		GameObject	_testObject = Instantiate(MassPack.PatcherResourcesLoad("TestAsset", typeof(GameObject), "Test", "TestAsset")) as GameObject;
+		Object	_testAsset = MassPack.PatcherResourcesLoad("TestAsset", typeof(GameObject), "Test", "TestAsset");
+		GameObject	_testObject = _testAsset != null ? Instantiate(_testAsset) as GameObject : null;
 
 		if(_testObject != null)
 		{
