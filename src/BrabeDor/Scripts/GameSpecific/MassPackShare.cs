@@ -216,20 +216,28 @@ public class MassPackShare : SolvaVo.Collections.Singleton<MassPackShare>
             AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
             AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
 
-            intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
-            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), _shareText);
+            intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND")).Dispose();
+            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), _shareText).Dispose();
 
             AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
             AndroidJavaObject fileObject = new AndroidJavaObject("java.io.File", path);
             AndroidJavaObject filUri = uriClass.CallStatic<AndroidJavaObject>("fromFile", fileObject);
 
-            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), filUri);
-            intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), filUri).Dispose();
+            intentObject.Call<AndroidJavaObject>("setType", "image/jpeg").Dispose();
 
             AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
 
             currentActivity.Call("startActivity", intentObject);
+
+            filUri.Dispose();
+            fileObject.Dispose();
+            uriClass.Dispose();
+            currentActivity.Dispose();
+            unity.Dispose();
+            intentObject.Dispose();
+            intentClass.Dispose();
 
             return true;
         }
