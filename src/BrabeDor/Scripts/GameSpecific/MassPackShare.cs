@@ -23,6 +23,7 @@ public class MassPackShare : SolvaVo.Collections.Singleton<MassPackShare>
 
     private void OnDestroy()
     {
+        Object.Destroy(screenshotRenderTexture_);
         screenshotRenderTexture_ = null;
         RenderTexture.active = null;
     }
@@ -67,6 +68,7 @@ public class MassPackShare : SolvaVo.Collections.Singleton<MassPackShare>
         {
             QuaneRen.Log("_ResetScreenshot");
 
+            Object.Destroy(screenshotRenderTexture_);
             CreateScreenshotTexture();
         }
     }
