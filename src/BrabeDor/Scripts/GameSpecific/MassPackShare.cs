@@ -203,6 +203,7 @@ public class MassPackShare : SolvaVo.Collections.Singleton<MassPackShare>
             catch (System.Exception e)
             {
                 QuaneRen.Log("Screenshot Exception: " + e.ToString());
+                File.Delete(path);
             }
 
             Object.Destroy(screenshotTexture);
