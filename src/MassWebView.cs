@@ -694,7 +694,7 @@ public class MassWebView : Singleton<MassWebView>
 	// ---------------------------------------------------------------------------------------
 	bool _ShowWebView(Action _startEvent, Action _endEvent)
 	{
-		if(state_ != State.PRELOADED)
+		if(state_ != State.PRELOADED || root_ != null)
 		{
 			return false;
 		}
