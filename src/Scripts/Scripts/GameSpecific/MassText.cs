@@ -144,6 +144,7 @@ public class MassText : SolvaVo.Collections.Singleton<MassText>
 		if(string.IsNullOrEmpty(languageFileName))
 		{
 			QuaneRen.Log("_LoadCurrentLanguage file name is null");
+			return;
 		}
 
 		TextAsset resource = Resources.Load(languageFileName, typeof(TextAsset)) as TextAsset;
