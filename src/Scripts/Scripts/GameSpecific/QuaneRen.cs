@@ -474,12 +474,13 @@ public class QuaneRen : MonoBehaviour
         helperStringBuilder_.Length = 0;
 
         int cnt = 0;
+        bool negative = _integer1 < 0;
 
         while (true)
         {
-            helperStringBuilder_.Insert(0, (_integer1 % 10).ToString());
+            helperStringBuilder_.Insert(0, Math.Abs(_integer1 % 10).ToString());
 
-            if (_integer1 < 10)
+            if (_integer1 > -10 && _integer1 < 10)
             {
                 break;
             }
@@ -492,6 +493,11 @@ public class QuaneRen : MonoBehaviour
             }
 
             cnt++;
+        }
+
+        if (negative)
+        {
+            helperStringBuilder_.Insert(0, "-");
         }
 
         return helperStringBuilder_.ToString();
