@@ -195,7 +195,7 @@ namespace CubeTube
             UnpauseGame();
 
             int startTimeHash = Animator.StringToHash("CrossFadeStartTime");
-            int startTurnHash = Animator.StringToHash("CrossFadeStartTime");
+            int startTurnHash = Animator.StringToHash("CrossFadeTurnTime");
             if (animator_ != null)
             {
                 animatorCrossFadeStartTime_ = animator_.GetFloat(startTimeHash);
@@ -1011,6 +1011,7 @@ namespace CubeTube
                             else if (positionInRing_.x < 0f)
                             {
                                 positionInRing_.x += 360f;
+                                endSwipeAngle_ += 360f;
                             }
                         }
                         else if (moveRightSpeed_ > 0f)
@@ -1026,6 +1027,7 @@ namespace CubeTube
                             if (positionInRing_.x >= 360f)
                             {
                                 positionInRing_.x -= 360f;
+                                endSwipeAngle_ -= 360f;
                             }
                             else if (positionInRing_.x < 0f)
                             {

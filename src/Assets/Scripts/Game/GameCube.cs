@@ -458,6 +458,7 @@ namespace CubeTubeHalf
 						else if(positionInRing_.x < 0.0F)
 						{
 							positionInRing_.x += 360.0F;
+							endSwipeAngle_ += 360.0F;
 						}
 					}
 					else if(moveRightSpeed_ > 0)
@@ -472,6 +473,7 @@ namespace CubeTubeHalf
 						if(positionInRing_.x >= 360.0F)
 						{
 							positionInRing_.x -= 360.0F;
+							endSwipeAngle_ -= 360.0F;
 						}
 						else if(positionInRing_.x < 0.0F)
 						{
