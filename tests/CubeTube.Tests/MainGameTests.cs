@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
 
 namespace CubeTube.Tests
@@ -25,6 +27,24 @@ namespace CubeTube.Tests
         static void SetTiles(GameTerrainElement.ElementType type)
         {
             foreach (GameTerrainElement e in Object.FindObjectsOfType<GameTerrainElement>()) e.elementType_ = type;
+        }
+
+        // A phone with Google Play Games and a signed-in player, keeping each achievement progress the game reports ("id percent").
+        sealed class SignedInGooglePlay : ISocialPlatform, ILocalUser, System.IDisposable
+        {
+            readonly ISocialPlatform before_ = Social.Active;
+            public readonly List<string> Progress = new List<string>();
+            public SignedInGooglePlay() { Social.Active = this; AndroidPushNotification.NotificationServices.isGooglePlayAvailable_ = true; }
+            public void Dispose() { Social.Active = before_; AndroidPushNotification.NotificationServices.isGooglePlayAvailable_ = false; }
+            public ILocalUser localUser { get { return this; } }
+            public string userName { get { return "Player"; } }
+            public string id { get { return "1"; } }
+            public bool authenticated { get { return true; } }
+            public void Authenticate(System.Action<bool> callback) { callback(true); }
+            public void ReportScore(long score, string board, System.Action<bool> callback) { callback(true); }
+            public void ReportProgress(string achievementID, double progress, System.Action<bool> callback) { Progress.Add(achievementID + " " + progress.ToString("F1", CultureInfo.InvariantCulture)); callback(true); }
+            public void ShowAchievementsUI() { }
+            public void ShowLeaderboardUI() { }
         }
 
         [Fact]
@@ -146,6 +166,20 @@ namespace CubeTube.Tests
         }
 
         [Fact]
+        public void AColourChangeInARunPlaysItsSoundOnTheMusicsBeat()
+        {
+            using var run = AtMenu();
+            run.Do("tap StartGameButton", "wait 0.1");
+            MenuFlow.Instance.gameRace_.gameCube_.SetGodMode(true);
+            // The colours change at 380 units, about 7 s in; the sound (1 s) waits for the next beat of the music (0.24 s).
+            run.Do("wait 7.5");
+            AudioSource sound = GameSoundManager.Instance.soundChangeColor_[0], music = GameSoundManager.Instance.musicMainLoop_;
+            Assert.True(sound.isPlaying && sound.time > 0);
+            float offBeat = (music.time - sound.time) % 0.24f;
+            Assert.True(offBeat < 0.01f || offBeat > 0.23f, "off the beat by " + offBeat);
+        }
+
+        [Fact]
         public void ASecondStartShowsWhatTheFirstSaved()
         {
             var run = AtMenu();
@@ -166,12 +200,16 @@ namespace CubeTube.Tests
         [Fact]
         public void AnEnemyTileKillsAndAHoleMakesTheCubeFallBothEndingTheRun()
         {
+            using var googlePlay = new SignedInGooglePlay();
             var run = AtMenu();
             run.Do("tap StartGameButton", "wait 2");
             SetTiles(GameTerrainElement.ElementType.ENEMY);
             Assert.Contains("cube: DEATH_ANIMATION", run.Do("wait 0.1", "screen"));
             Assert.Contains("[SummaryMenu]", run.Do("wait 3", "screen"));
             Assert.DoesNotContain("DieFall", run.Do("prefs"));
+            // Junkyard counts the crashes (1 of 1000), Oblivion the falls (none yet).
+            Assert.Contains("CgkIjunkyard 0.1", googlePlay.Progress);
+            Assert.DoesNotContain(googlePlay.Progress, p => p.StartsWith("CgkIoblivion"));
             using (run = AtMenu(run.Restart()))
             {
                 run.Do("tap StartGameButton", "wait 2");
@@ -181,6 +219,7 @@ namespace CubeTube.Tests
                 string prefs = run.Do("prefs");
                 Assert.Contains("DieCrash = 1", prefs);
                 Assert.Contains("DieFall = 1", prefs);
+                Assert.Contains("CgkIoblivion 0.2", googlePlay.Progress);
             }
         }
 

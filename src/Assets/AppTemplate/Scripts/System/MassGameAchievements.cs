@@ -145,7 +145,7 @@ namespace CubeTube
 			// Junkyard
 			MassPack.GameCenterReportAchievementProgress(ACHIEVEMENT_JUNKYARD, 100.00f* dieCrash / ACHIEVEMENT_GOAL_JUNKYARD, null, null);
 			// Oblivion
-			MassPack.GameCenterReportAchievementProgress(ACHIEVEMENT_OBLIVION, 100.00f* dieCrash / ACHIEVEMENT_GOAL_OBLIVION, null, null);
+			MassPack.GameCenterReportAchievementProgress(ACHIEVEMENT_OBLIVION, 100.00f* GameSave.GetDieFall () / ACHIEVEMENT_GOAL_OBLIVION, null, null);
 
 			int scoreBeat = GameSave.GetScoreBeat ();
 			// Beat Score

@@ -589,7 +589,7 @@ namespace CubeTube
             {
                 currentTimeMusic = (float)_music.timeSamples / (float)_music.clip.frequency;
                 //calculate sync pos
-                currentTimeMusic = currentTimeMusic % _musicRate;
+                currentTimeMusic = _musicRate - currentTimeMusic % _musicRate;
             }
 
             //play sound sync
@@ -751,7 +751,7 @@ namespace CubeTube
             if (PlaySoundInSync(soundChangeColor_[activeChangeColorSound_], soundChangeColor_[previousChangeColorSound_], musicMainLoop_, time))
             {
                 previousChangeColorSound_ = activeChangeColorSound_;
-                if(soundChangeColor_.Length > 5) {
+                if(soundChangeColor_.Length > 1) {
                     activeChangeColorSound_ = UnityEngine.Random.Range(0, soundChangeColor_.Length);
                     if(activeChangeColorSound_ == previousChangeColorSound_) {
                         activeChangeColorSound_++;
