@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using CubeTubePlayer;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -15,6 +16,17 @@ namespace CubeTube.Tests
         {
             run = run ?? new PlayerRun();
             run.Do("wait 8", "tap AdImageButton", "wait 1");
+            return run;
+        }
+
+        // The main menu of a scene whose skin ids are not the skins' places in its skin list: they count from 1.
+        static PlayerRun AtMenuWithSkinIdsFromOne()
+        {
+            var run = new PlayerRun("MainMenuScene");
+            foreach (GameCubeSkinConfig.CubeSkin skin in Object.FindObjectOfType<GameCubeSkinConfig>().skins) skin.id_++;
+            MainMenu menu = MenuFlow.Instance.mainMenu_;
+            menu.cubeSkinConfig_ = menu.cubeSkinConfig_.Select(c => new MainMenu.MenuCubeSkinConfig { skinId_ = c.skinId_ + 1 }).ToList();
+            run.Do("wait 1");
             return run;
         }
 
@@ -65,24 +77,39 @@ namespace CubeTube.Tests
         [Fact]
         public void SwipingTheCarouselChangesTheSkinAndItsButtons()
         {
-            using var run = AtMenu();
+            var run = AtMenu();
             Assert.Contains("BuySkinForCoinsButtonText: 50", run.Do("drag SwipeArea -60 0 0.3", "wait 3", "screen"));
             Assert.Contains("button StartGameButton", run.Do("drag SwipeArea 60 0 0.3", "wait 3", "screen"));
             string wrapped = run.Do("drag SwipeArea 60 0 0.3", "wait 3", "screen");
             Assert.Contains("RentSkinButtonText: RENT (VIDEO)", wrapped);
             Assert.DoesNotContain("button StartGameButton", wrapped);
+            run.Dispose();
+            using (run = AtMenuWithSkinIdsFromOne())
+            {
+                Assert.Equal(3, MenuFlow.Instance.mainMenu_.cubeSkins_.Count);
+                Assert.Contains("BuySkinForCoinsButtonText: 50", run.Do("drag SwipeArea -60 0 0.3", "wait 3", "screen"));
+                Assert.Contains("RentSkinButtonText: RENT (VIDEO)", run.Do("drag SwipeArea 60 0 0.3", "wait 3", "drag SwipeArea 60 0 0.3", "wait 3", "screen"));
+            }
         }
 
         [Fact]
         public void StartGameRunsTheCubeTouchesSwingItAndCoinsAreCollected()
         {
-            using var run = AtMenu();
+            var run = AtMenu();
             string early = run.Do("tap StartGameButton", "wait 2", "screen");
             Assert.Contains("[GameHud]", early);
             Assert.Matches(@"cube: ALIVE, \w+_FAST, alive", run.Do("touch 360 640", "screen"));
             string later = run.Do("release", "wait 1", "screen");
             Assert.True(Num(later, "ScoreText") > Num(early, "ScoreText"));
             Assert.True(Num(later, "coins") > 0);
+            run.Dispose();
+            using (run = AtMenuWithSkinIdsFromOne())
+            {
+                Assert.Contains("[GameHud]", run.Do("tap StartGameButton", "wait 2", "screen"));
+                GameCube cube = MenuFlow.Instance.gameRace_.gameCube_;
+                Assert.Equal("CubeClassic(Clone)", cube.activeCubeSkin_?.name);
+                Assert.Same(cube.gameCubeSkinConfig_.skins[0].trailConfig_, cube.realTrailRenderer_.config_);
+            }
         }
 
         [Fact]
@@ -130,7 +157,7 @@ namespace CubeTube.Tests
         [Fact]
         public void BuyingASkinSpendsItsCoinsAndTooFewShowAPopup()
         {
-            using var run = AtMenu();
+            var run = AtMenu();
             GameSave.AddCoins(30);
             string popup = run.Do("drag SwipeArea -60 0 0.3", "wait 3", "tap BuySkinForCoinsButton", "wait 1", "screen");
             Assert.Contains("Not enough gems", popup);
@@ -140,6 +167,27 @@ namespace CubeTube.Tests
             Assert.Contains("CoinsText: 10", bought);
             Assert.Contains("button StartGameButton", bought);
             Assert.Contains("SkinUseNumber_1 = -1", run.Do("prefs"));
+            run.Dispose();
+            using (run = AtMenuWithSkinIdsFromOne())
+            {
+                GameSave.AddCoins(50);
+                run.Do("drag SwipeArea -60 0 0.3", "wait 3", "tap BuySkinForCoinsButton", "wait 3");
+                Assert.Contains("SkinUseNumber_2 = -1", run.Do("prefs"));
+                Assert.Contains("[GameHud]", run.Do("tap StartGameButton", "wait 2", "screen"));
+            }
+            // A skin whose cube has no animator, which the menu and the cube allow for: its unlock ends and it plays.
+            using (run = new PlayerRun())
+            {
+                GameObject goldCube;
+                using (EngineHost.Prefabs()) goldCube = Object.Instantiate(Prefabs.Get().Cubes[1]);
+                Object.Destroy(goldCube.GetComponent<Animator>());
+                Prefabs.Get().Cubes[1] = goldCube;
+                AtMenu(run);
+                GameSave.AddCoins(50);
+                Assert.Contains("BuySkinForCoinsButtonText: 50", run.Do("drag SwipeArea -60 0 0.3", "wait 3", "screen"));
+                Assert.Contains("button StartGameButton", run.Do("tap BuySkinForCoinsButton", "wait 3", "screen"));
+                Assert.Contains("[GameHud]", run.Do("tap StartGameButton", "wait 2", "screen"));
+            }
         }
 
         [Fact]
@@ -251,7 +299,7 @@ namespace CubeTube.Tests
         [Fact]
         public void ARentedSkinsUsesCountDownPerRunAndItGoesBackWhenUsedUp()
         {
-            using var run = AtMenu();
+            var run = AtMenu();
             run.Do("tap StartGameButton", "wait 13");
             Assert.Contains("3 games left", run.Do("tap RentSkinButton", "wait 3", "screen"));
             Assert.Equal(4, MenuFlow.Instance.mainMenu_.cubeSkins_.Count);
@@ -263,6 +311,14 @@ namespace CubeTube.Tests
             Assert.DoesNotContain("games left", usedUp);
             Assert.Equal(3, MenuFlow.Instance.mainMenu_.cubeSkins_.Count);
             Assert.Contains("SkinUseNumber_3 = 0", run.Do("prefs"));
+            run.Dispose();
+            using (run = AtMenuWithSkinIdsFromOne())
+            {
+                run.Do("tap StartGameButton", "wait 13");
+                Assert.Contains("3 games left", run.Do("tap RentSkinButton", "wait 3", "screen"));
+                Assert.Equal(4, MenuFlow.Instance.mainMenu_.cubeSkins_.Count);
+                Assert.Contains("button StartGameButton", run.Do("drag SwipeArea 60 0 0.3", "wait 3", "screen"));
+            }
         }
 
         [Fact]
@@ -296,6 +352,16 @@ namespace CubeTube.Tests
             int first = Resources.FindObjectsOfTypeAll(typeof(GameTerrainElement)).Length;
             run.Do("tap StartGameButton", "wait 13", "tap ContinueButton", "wait 2");
             Assert.Equal(first, Resources.FindObjectsOfTypeAll(typeof(GameTerrainElement)).Length);
+            // The summary's coin went back to the pool when it closed: the next summary, watched frame by frame, takes no coin off the tube.
+            GameObject tube = MenuFlow.Instance.gameRace_.gameTerrain_.gameObject;
+            GameCollectable[] onTube = null;
+            run.Do("tap StartGameButton");
+            for (int frames = 0; frames < 1200 && !MenuFlow.Instance.summaryMenu_.gameObject.activeSelf; frames++)
+            {
+                onTube = tube.GetComponentsInChildren<GameCollectable>(true);
+                run.Do("wait 0");
+            }
+            Assert.All(onTube, coin => Assert.Same(tube.transform, coin.transform.parent));
         }
     }
 }

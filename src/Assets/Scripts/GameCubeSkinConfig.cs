@@ -391,7 +391,7 @@ public class GameCubeSkinConfig : MonoBehaviour
         }
 
         /// set the current skin in game
-        int skinId = GetSkinNumber(_mainMenu.cubeSkins_[_menuSkinId].skinId_);
+        int skinId = _mainMenu.cubeSkins_[_menuSkinId].skinId_;
         if (skinId < 0 || skinId >= skins.Length)
         {
             // skip spawning skin (fallback skin?)
@@ -414,7 +414,10 @@ public class GameCubeSkinConfig : MonoBehaviour
         _gameCube.activeCubeSkin_.transform.localRotation = Quaternion.identity;
         _gameCube.activeCubeSkinScript_ = _gameCube.activeCubeSkin_.GetComponentInChildren<CubeTube.GameCubeSkin>();
         _gameCube.animator_ = _gameCube.activeCubeSkin_.GetComponentInChildren<Animator>();
-        _gameCube.animator_.runtimeAnimatorController = skins[skinId].animatorController_;
+        if (_gameCube.animator_ != null)
+        {
+            _gameCube.animator_.runtimeAnimatorController = skins[skinId].animatorController_;
+        }
         _gameCube.realTrailRenderer_.config_ = skins[skinId].trailConfig_;
         if (_gameCube.activeCubeSkinScript_ != null)
         {
@@ -450,7 +453,7 @@ public class GameCubeSkinConfig : MonoBehaviour
             {
                 continue;
             }
-            menuCubeSkinConfig.skinId_ = skinId;
+            menuCubeSkinConfig.skinId_ = _mainMenu.cubeSkinConfig_[i].skinId_;
             _mainMenu.activeCubeSkinConfig_.Add(menuCubeSkinConfig);
         }
     }
@@ -460,7 +463,7 @@ public class GameCubeSkinConfig : MonoBehaviour
         int count = 0;
         for (int i = 0; i < _mainMenu.cubeSkins_.Count; ++i)
         {
-            int skinNumber = GetSkinNumber(_mainMenu.cubeSkins_[i].skinId_);
+            int skinNumber = _mainMenu.cubeSkins_[i].skinId_;
             if (skins[skinNumber].costType_ == SkinCostType.BUY)
             {
                 if (skins[skinNumber].useAmount_ < 0)
@@ -547,7 +550,10 @@ public class GameCubeSkinConfig : MonoBehaviour
         }
 
         menuCubeSkin.animator_ = menuCubeSkin.gameObject_.GetComponentInChildren<Animator>();
-        menuCubeSkin.animator_.runtimeAnimatorController = skins[_skinId].animatorController_;
+        if (menuCubeSkin.animator_ != null)
+        {
+            menuCubeSkin.animator_.runtimeAnimatorController = skins[_skinId].animatorController_;
+        }
         menuCubeSkin.idleAnimationHash_ = 0;
         if ((menuCubeSkin.animator_ != null) && !string.IsNullOrEmpty(skins[_skinId].idleAnimation_))
         {
@@ -667,6 +673,7 @@ public class GameCubeSkinConfig : MonoBehaviour
             }
             _summaryMenu.gameCollectable_.gameObject.transform.SetParent(null);
             PoolManager.ReleaseObject(_summaryMenu.gameCollectable_.gameObject);
+            _summaryMenu.gameCollectable_ = null;
         }
     }
 

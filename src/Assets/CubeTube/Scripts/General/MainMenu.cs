@@ -36,7 +36,7 @@ public class MainMenu : MonoBehaviour
 
 	public struct MenuCubeSkin
 	{
-		public int skinId_;						// id of the skin in the game
+		public int skinId_;						// number of the skin in the game's skin config
 		public GameObject gameObject_;			// skin 3D object in menu
 		public GameObject gameObjectBottom_;	// skin bottom view in menu
 		public Animator animator_;
@@ -323,7 +323,7 @@ public class MainMenu : MonoBehaviour
 
 		for (int i = 0; i < activeCubeSkinConfig_.Count; ++i)
 		{
-			if (activeCubeSkinConfig_[i].skinId_ == currentActiveSkinId_)
+			if (gameRace_.gameCube_.gameCubeSkinConfig_.GetSkinNumber(activeCubeSkinConfig_[i].skinId_) == currentActiveSkinId_)
 			{
 				currentActiveSkin_ = i;
 				break;
@@ -362,7 +362,7 @@ public class MainMenu : MonoBehaviour
 		currentActiveSkinId_ = GameSave.GetActiveSkinId();
 		if (currentActiveSkinId_ < 0)
 		{
-			currentActiveSkinId_ = cubeSkinConfig_[0].skinId_;
+			currentActiveSkinId_ = gameRace_.gameCube_.gameCubeSkinConfig_.GetSkinNumber(cubeSkinConfig_[0].skinId_);
 		}
 
 		CreateActiveCubeSkinConfigAndSetId(currentActiveSkinId_);
@@ -624,7 +624,7 @@ public class MainMenu : MonoBehaviour
 				removedCubeSkinConfig.skinId_ = -1;
 				for (int i = 0; i < cubeSkinConfig_.Count; ++i)
 				{
-					if (cubeSkinConfig_[i].skinId_ == _activeSkinId)
+					if (gameCubeSkinConfig.GetSkinNumber(cubeSkinConfig_[i].skinId_) == _activeSkinId)
 					{
 						removedCubeSkinConfig = cubeSkinConfig_[i];
 						cubeSkinConfig_.RemoveAt(i);
@@ -633,7 +633,7 @@ public class MainMenu : MonoBehaviour
 				}
 				for (int i = 0; i < cubeSkinConfig_.Count; ++i)
 				{
-					if (cubeSkinConfig_[i].skinId_ == _previousSkinId)
+					if (gameCubeSkinConfig.GetSkinNumber(cubeSkinConfig_[i].skinId_) == _previousSkinId)
 					{
 						cubeSkinConfig_.Insert(i+1, removedCubeSkinConfig);
 						break;
@@ -852,7 +852,7 @@ public class MainMenu : MonoBehaviour
 			case State.UNLOCK_SKIN_SHOWING:
 				if (stateTimer_ >= 0.2f)
 				{
-					if (IsAnimRunning(cubeSkins_[currentActiveSkin_].animator_) == false)
+					if (cubeSkins_[currentActiveSkin_].animator_ == null || IsAnimRunning(cubeSkins_[currentActiveSkin_].animator_) == false)
 					{
 						EventChooseCurrentSkin(currentActiveSkin_);
 						if (cubeSkins_[currentActiveSkin_].animator_ != null)
