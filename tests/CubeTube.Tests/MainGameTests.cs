@@ -178,15 +178,19 @@ namespace CubeTube.Tests
             // A skin whose cube has no animator, which the menu and the cube allow for: its unlock ends and it plays.
             using (run = new PlayerRun())
             {
-                GameObject goldCube;
-                using (EngineHost.Prefabs()) goldCube = Object.Instantiate(Prefabs.Get().Cubes[1]);
-                Object.Destroy(goldCube.GetComponent<Animator>());
-                Prefabs.Get().Cubes[1] = goldCube;
-                AtMenu(run);
-                GameSave.AddCoins(50);
-                Assert.Contains("BuySkinForCoinsButtonText: 50", run.Do("drag SwipeArea -60 0 0.3", "wait 3", "screen"));
-                Assert.Contains("button StartGameButton", run.Do("tap BuySkinForCoinsButton", "wait 3", "screen"));
-                Assert.Contains("[GameHud]", run.Do("tap StartGameButton", "wait 2", "screen"));
+                GameObject[] cubes = Prefabs.Get().Cubes;
+                GameObject gold = cubes[1];
+                try
+                {
+                    using (EngineHost.Prefabs()) cubes[1] = Object.Instantiate(gold);
+                    Object.Destroy(cubes[1].GetComponent<Animator>());
+                    AtMenu(run);
+                    GameSave.AddCoins(50);
+                    Assert.Contains("BuySkinForCoinsButtonText: 50", run.Do("drag SwipeArea -60 0 0.3", "wait 3", "screen"));
+                    Assert.Contains("button StartGameButton", run.Do("tap BuySkinForCoinsButton", "wait 3", "screen"));
+                    Assert.Contains("[GameHud]", run.Do("tap StartGameButton", "wait 2", "screen"));
+                }
+                finally { cubes[1] = gold; }   // the prefabs outlive the run
             }
         }
 
