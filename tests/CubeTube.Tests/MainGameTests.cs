@@ -321,6 +321,7 @@ namespace CubeTube.Tests
                 run.Do("tap StartGameButton", "wait 13");
                 Assert.Contains("3 games left", run.Do("tap RentSkinButton", "wait 3", "screen"));
                 Assert.Equal(4, MenuFlow.Instance.mainMenu_.cubeSkins_.Count);
+                Assert.Contains("SkinUseNumber_4 = 3", run.Do("prefs"));   // saved under the Ghost skin's id
                 Assert.Contains("button StartGameButton", run.Do("drag SwipeArea 60 0 0.3", "wait 3", "screen"));
             }
         }

@@ -495,7 +495,7 @@ namespace CubeTube
 				QuaneRen.SetActive(getCoinsButton_, false);
 				
 				GameCubeSkinConfig.CubeSkin cubeSkin = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_.skins[activeSkinId_];
-				GameSoundManager.Instance.PreloadSkinSounds(cubeSkin.id_);
+				GameSoundManager.Instance.PreloadSkinSounds(activeSkinId_);
 				
 				int skinCost = GetSkinCostAfterSale(cubeSkin, saleAmount_);
 				string sale = QuaneRen.CreateString(saleAmount_);
@@ -516,7 +516,7 @@ namespace CubeTube
 				}
 				
 				GameCubeSkinConfig.CubeSkin cubeSkin = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_.skins[activeSkinId_];
-				GameSoundManager.Instance.PreloadSkinSounds(cubeSkin.id_);
+				GameSoundManager.Instance.PreloadSkinSounds(activeSkinId_);
 
 				QuaneRen.SetActive(rentOrBuySkinButton_, true);
 				QuaneRen.SetActive(rentSkinButton_, true);
@@ -612,7 +612,7 @@ namespace CubeTube
 							counterWithoutSale_ = 0;
 
 							cubeSkin.useAmount_ = -1;
-							GameSave.SetSkinUseNumber(activeSkinId_, cubeSkin.useAmount_);
+							GameSave.SetSkinUseNumber(cubeSkin.id_, cubeSkin.useAmount_);
 							
 							GameSave.RemoveCoins(cost);
 							
@@ -634,7 +634,7 @@ namespace CubeTube
 						cubeSkin.useAmount_ += rentNumber;
 
 						int prevActiveSkinId = MenuFlow.Instance.mainMenu_.GetCurrentActiveSkinId();
-						GameSave.SetSkinUseNumber(activeSkinId_, cubeSkin.useAmount_);
+						GameSave.SetSkinUseNumber(cubeSkin.id_, cubeSkin.useAmount_);
 						MenuFlow.Instance.mainMenu_.SetCurrentActiveSkinId(activeSkinId_);
 						GameSave.SetActiveSkinId(activeSkinId_);
 						MenuFlow.Instance.mainMenu_.StartWithUnlock(prevActiveSkinId, activeSkinId_);
