@@ -68,9 +68,8 @@ namespace CubeTube.Tests
             Assert.Contains("[MainMenu]", screen);
             Assert.Contains("button StartGameButton", screen);
             Assert.Contains("CoinsText: 0", screen);
-            run.Session.Dispose();
-            run.Options.Platform = RuntimePlatform.Android;   // the expansion file is fetched first and takes a while
-            using (CubeTubePlayer.Session.Start(run.Options))
+            // On Android the expansion file is fetched first and takes a while.
+            using (run.StartWith(o => o.Platform = RuntimePlatform.Android))
                 Assert.Matches(@"FetchOBB[\s\S]*scene Loading loaded[\s\S]*scene MainMenuScene loaded", run.Do("wait 8"));
         }
 

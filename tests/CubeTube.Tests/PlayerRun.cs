@@ -36,6 +36,9 @@ namespace CubeTube.Tests
         /// <summary>A new run on the same data folder, as the player starting the game again.</summary>
         public PlayerRun Restart() { Dispose(); return new PlayerRun(Options.Scene, Options.DataPath); }
 
+        /// <summary>The game started again on the same data folder with other options; the earlier session ends.</summary>
+        public Session StartWith(Action<Options> set) { Session.Dispose(); set(Options); return Session.Start(Options); }
+
         public void Dispose() { Session?.Dispose(); Session = null; Console.SetOut(console_); }
     }
 }

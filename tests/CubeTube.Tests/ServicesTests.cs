@@ -16,8 +16,6 @@ namespace CubeTube.Tests
         static string Game(PlayerRun run) { return run.Do("tap StartGameButton", "wait 5", "tap ContinueButton", "wait 2"); }
 
         // The Player started again on the run's data with other options (--platform, --developer); the run keeps its output.
-        static Session Start(PlayerRun run, Action<Options> set) { run.Session.Dispose(); set(run.Options); return Session.Start(run.Options); }
-
         static float BottomMenuY() { return MenuFlow.Instance.mainMenu_.bottomMenu_.anchoredPosition.y; }
 
         [Fact]
@@ -44,7 +42,7 @@ namespace CubeTube.Tests
         public void BannerShowsInTheMainMenuAndAdFreeRemovesItAndItsSpace()
         {
             var run = new PlayerRun();
-            using (Start(run, o => o.Developer = true))
+            using (run.StartWith(o => o.Developer = true))
             {
                 Assert.Contains("createBanner(Size320x50, BottomCenter", run.Do(Menu));
                 Assert.Equal(115f, BottomMenuY(), 0);
@@ -87,7 +85,7 @@ namespace CubeTube.Tests
         public void SummaryInterstitialWaitsForThePlaysAndTheTimeTheConfigAsksAndNotWhenAdFree()
         {
             using var run = new PlayerRun();
-            using var dev = Start(run, o => o.Developer = true);
+            using var dev = run.StartWith(o => o.Developer = true);
             run.Do(Menu);
             MassPack.Instance.MopubInterstitialAdLastShowTime_ -= 90;
             Assert.DoesNotContain("showInterstitialAd", Game(run) + Game(run));
@@ -166,7 +164,7 @@ namespace CubeTube.Tests
                     Assert.Equal(0, shares);
                 }
                 using (var run = new PlayerRun())
-                using (Start(run, o => o.Platform = RuntimePlatform.Android))
+                using (run.StartWith(o => o.Platform = RuntimePlatform.Android))
                 {
                     run.Do(Menu);
                     string shared = run.Do("tap StartGameButton", "wait 5", "tap ShareButton", "wait 1");
@@ -207,7 +205,7 @@ namespace CubeTube.Tests
         public void DeveloperMenuActsAsItsButtonsSay()
         {
             using var run = new PlayerRun();
-            using var dev = Start(run, o => o.Developer = true);
+            using var dev = run.StartWith(o => o.Developer = true);
             run.Do(Menu);
             Game(run);
             run.Do("tap DeveloperButton", "tap AddCoinsButton", "tap BuyAllSkinsButton", "tap BuyAdFreeButton", "tap GodModeButton", "tap OptimizeLowButton");
