@@ -34,7 +34,7 @@ public class GameTerrainElement : MonoBehaviour
 	private Vector3		point2;
 	private Vector3		point3;
 
-	private int			animationType_				= 0;
+	private int			animationType_				= ANIMATION_TYPE_GAME;
 	private bool		animationDown_				= false;
 	private float		animationSpeed_				= 0f;
 	[HideInInspector]

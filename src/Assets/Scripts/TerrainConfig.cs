@@ -166,7 +166,7 @@ public class GameTerrainConfig : MonoBehaviour
 
     public GameObject GetPrefab(int _lineNumber, int _type, int _line, int _positionInLine)
     {
-        if(_type < 0 || _type >= config.Length || _positionInLine >= 9)
+        if(_type < 0 || _type >= config.Length || _positionInLine >= CubeTube.GameTerrain.TERRAIN_EDGE_NUMBER_SWING)
         {
             return GetStandardPrefab(_lineNumber, _positionInLine);
         }
@@ -203,10 +203,10 @@ public class GameTerrainConfig : MonoBehaviour
         if (config.Length == 0)
             return (-1);
 
-        if (_nextConfigType == 0)
+        if (_nextConfigType == CubeTube.GameTerrain.NEXT_CONFIG_TYPE_NONE)
         { // do nothing
         }
-        else if (_nextConfigType == 10)
+        else if (_nextConfigType == CubeTube.GameTerrain.NEXT_CONFIG_TYPE_START_LEFT)
         { //special left config
             List<int> outConfigIds;
             if (configDictionary_.TryGetValue(difficultyStartLeft_, out outConfigIds))
@@ -218,7 +218,7 @@ public class GameTerrainConfig : MonoBehaviour
                 return -1;
             }
         }
-        else if (_nextConfigType == 20)
+        else if (_nextConfigType == CubeTube.GameTerrain.NEXT_CONFIG_TYPE_START_RIGHT)
         { //special right config
             List<int> outConfigIds;
             if (configDictionary_.TryGetValue(difficultyStartRight_, out outConfigIds))

@@ -787,7 +787,7 @@ namespace CubeTubeHalf
 						break;
 					}
 
-					positionInRing_.x = 170.0F + pendulumXN1_ * 360.0F / 3.1415927F;
+					positionInRing_.x = 170.0F + pendulumXN1_ * 360.0F / Mathf.PI;
 				}
 				break;
 			}

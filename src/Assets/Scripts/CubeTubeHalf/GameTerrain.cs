@@ -239,7 +239,7 @@ namespace CubeTubeHalf
 					currentTerrainRingElement.positionStart_, currentTerrainRingElement.positionEnd_,
 					currentTerrainRingElement.rotationStart_, currentTerrainRingElement.rotationEnd_,
 					currentTerrainRingElement.radiusStart_, currentTerrainRingElement.radiusEnd_,
-					10
+					GameTerrainElement.ANIMATION_TYPE_MENU
 				);
 			}
 			

@@ -215,8 +215,8 @@ namespace CubeTube
             positionInRing_.x = 0f;
 
             float terrainStartPosition = gameTerrain_.startPosition_;
-            ringPosition_ = (int)((terrainStartPosition + _startPosition.z) / 3.5f);
-            positionInRing_.z = terrainStartPosition + _startPosition.z - ringPosition_ * 3.5f;
+            ringPosition_ = (int)((terrainStartPosition + _startPosition.z) / GameTerrain.TERRAIN_WIDTH);
+            positionInRing_.z = terrainStartPosition + _startPosition.z - ringPosition_ * GameTerrain.TERRAIN_WIDTH;
 
             positionInRing_.x = _startPosition.x;
             positionInRing_.y = _startPosition.y;

@@ -327,7 +327,7 @@ namespace CubeTube
             currentConfigType_ = -1;
             currentConfigLength_ = 15;
             currentConfigLine_ = 0;
-            currentConfigStartPosition_ = 8;
+            currentConfigStartPosition_ = TERRAIN_EDGE_NUMBER_SWING_START;
             startPosition_ = currentConfigStartPosition_ + 0.75f;
 
             previousTerrainPositionEnd_ = Vector3.zero;
@@ -343,7 +343,7 @@ namespace CubeTube
             if (gameTerrainElement != null)
             {
                 gameTerrainElement.SetTerrainPosition(MenuFlow.Instance.GetCameraPosition(),
-                    _number, TERRAIN_EDGE_NUMBER, _positionStart, _positionEnd, Quaternion.identity, Quaternion.identity, TERRAIN_RADIUS, TERRAIN_RADIUS, -1);
+                    _number, TERRAIN_EDGE_NUMBER, _positionStart, _positionEnd, Quaternion.identity, Quaternion.identity, TERRAIN_RADIUS, TERRAIN_RADIUS, GameTerrainElement.ANIMATION_TYPE_NONE);
             }
         }
 
