@@ -146,7 +146,7 @@ namespace CubeTubeHalf
 				currentRandomTypeRemaining_ = tubeAngleLength_;
 				currentRandomType_ = Random.Range(0, 4);
 				currentRandomAngle_ = 0.0f;
-				currentRandomAngleTarget_ = (float)(Random.Range(0, 2) - 0.5f) * tubeAngleMax_;
+				currentRandomAngleTarget_ = (Random.Range(0, 2) - 0.5f) * tubeAngleMax_;
 			}
 			else
 			{

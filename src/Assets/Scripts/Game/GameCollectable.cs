@@ -38,8 +38,8 @@ public class GameCollectable: MonoBehaviour
         Vector3 left1 = _rotationEnd * Vector3.right;
         Vector3 up0 = _rotationStart * Vector3.up;
         Vector3 up1 = _rotationEnd * Vector3.up;
-        float angle = 2.0f * Mathf.PI * ((float) _id) / ((float) _idMax);
-        float delta = Mathf.PI / ((float) _idMax);
+        float angle = 2.0f * Mathf.PI * _id / _idMax;
+        float delta = Mathf.PI / _idMax;
         float angleMin = angle - delta;
         float cosMin = Mathf.Cos(angleMin);
         float sinMin = Mathf.Sin(angleMin);
