@@ -257,34 +257,34 @@ public class GameTerrainElement : MonoBehaviour
 			_rightEnd = (_rotationEnd * Vector3.right);
 			_upStart = (_rotationStart * Vector3.up);
 			_upEnd = (_rotationEnd * Vector3.up);
-			float a = Mathf.PI *2 * _id/_idMax;
-			float a0 = a - Mathf.PI/_idMax;
-			float c = Mathf.Cos(a0);
-			float b = Mathf.Sin(a0);
-			float a1 = a + Mathf.PI/_idMax;
-			float d = Mathf.Cos(a1);
-			float e = Mathf.Sin(a1);
+			float angle = Mathf.PI *2 * _id/_idMax;
+			float angleMin = angle - Mathf.PI/_idMax;
+			float cosMin = Mathf.Cos(angleMin);
+			float sinMin = Mathf.Sin(angleMin);
+			float angleMax = angle + Mathf.PI/_idMax;
+			float cosMax = Mathf.Cos(angleMax);
+			float sinMax = Mathf.Sin(angleMax);
 
-			float _x = _radiusStart * c;
-			float _y = _radiusStart * b;
+			float _x = _radiusStart * cosMin;
+			float _y = _radiusStart * sinMin;
 			point0.x = _positionStart.x - _positionCenter.x + _x*_rightStart.x + _y*_upStart.x;
 			point0.y = _positionStart.y - _positionCenter.y + _x*_rightStart.y + _y*_upStart.y;
 			point0.z = _positionStart.z - _positionCenter.z + _x*_rightStart.z + _y*_upStart.z;
 			
-			_x = _radiusStart * d;
-			_y = _radiusStart * e;
+			_x = _radiusStart * cosMax;
+			_y = _radiusStart * sinMax;
 			point2.x = _positionStart.x - _positionCenter.x + _x*_rightStart.x + _y*_upStart.x;
 			point2.y = _positionStart.y - _positionCenter.y + _x*_rightStart.y + _y*_upStart.y;
 			point2.z = _positionStart.z - _positionCenter.z + _x*_rightStart.z + _y*_upStart.z;
 			
-			_x = _radiusEnd * c;
-			_y = _radiusEnd * b;
+			_x = _radiusEnd * cosMin;
+			_y = _radiusEnd * sinMin;
 			point3.x = _positionEnd.x - _positionCenter.x + _x*_rightEnd.x + _y*_upEnd.x;
 			point3.y = _positionEnd.y - _positionCenter.y + _x*_rightEnd.y + _y*_upEnd.y;
 			point3.z = _positionEnd.z - _positionCenter.z + _x*_rightEnd.z + _y*_upEnd.z;
 			
-			_x = _radiusEnd * d;
-			_y = _radiusEnd * e;
+			_x = _radiusEnd * cosMax;
+			_y = _radiusEnd * sinMax;
 			point1.x = _positionEnd.x - _positionCenter.x + _x*_rightEnd.x + _y*_upEnd.x;
 			point1.y = _positionEnd.y - _positionCenter.y + _x*_rightEnd.y + _y*_upEnd.y;
 			point1.z = _positionEnd.z - _positionCenter.z + _x*_rightEnd.z + _y*_upEnd.z;
