@@ -16,7 +16,7 @@ public class GameTerrainElement : MonoBehaviour
 	public ElementType	elementType_				= ElementType.GROUND;
 	public MeshFilter	meshFilter2_				= null;
 	private Mesh		mesh_						= null;
-	private Vector3[]	Props						= null;
+	private Vector3[]	originalVertices_			= null;
 	private Vector3[]	vertices2_					= null;
 	private Vector3		CreationVector				= Vector3.one;
 	private float		RandomPos					= -7f;
@@ -220,9 +220,9 @@ public class GameTerrainElement : MonoBehaviour
 				meshFilter2Transform_ = meshFilter2_.transform;
 			}
 
-			if (Props == null || Props.Length == 0)
+			if (originalVertices_ == null || originalVertices_.Length == 0)
 			{
-				Props = mesh_.vertices;
+				originalVertices_ = mesh_.vertices;
 				vertices2_ = mesh_.vertices;
 			}
 				
@@ -355,21 +355,21 @@ public class GameTerrainElement : MonoBehaviour
 			_temp3.y = point3.y - _posEnd.y;
 			_temp3.z = point3.z - _posEnd.z;
 			
-			float MathPI = 0.0365f;
+			float arcBulge = 0.0365f;
 
 			for (int i = vertices2_.Length - 1; i >= 0; --i)
 			{
-				_x = Props[i].x;
+				_x = originalVertices_[i].x;
 				_ftempX = _x;
 				_ftempX1 = 1f - _ftempX;
 				_x1 = _x;
 				_x2 = _ftempX1;
-				_ftempZ = Props[i].z;
+				_ftempZ = originalVertices_[i].z;
 				_ftempZ1 = 1f - _ftempZ;
-				_ftempY = Props[i].y*2;
+				_ftempY = originalVertices_[i].y*2;
 				_ftempX *= _ftempY;
 				_ftempX1 *= _ftempY;
-				float _t = MathPI*_x*_x - MathPI*_x;
+				float _t = arcBulge*_x*_x - arcBulge*_x;
 				_x1 -= _t;
 				_x2 -= _t;
 
