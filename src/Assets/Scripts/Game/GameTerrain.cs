@@ -740,42 +740,42 @@ namespace CubeTube
             Vector3 positionRight = position + rightVector * radius;
             Vector3 positionForward = position + forwardVector * radius;
 
-            GameTerrainElement.ElementType typeLeft = GameTerrainElement.ElementType.UNKNOWN;
-            GameTerrainElement.ElementType typeLeftFwd = GameTerrainElement.ElementType.UNKNOWN;
-            GameTerrainElement.ElementType typeCenter = GameTerrainElement.ElementType.UNKNOWN;
-            GameTerrainElement.ElementType typeRight = GameTerrainElement.ElementType.UNKNOWN;
-            GameTerrainElement.ElementType typeRightFwd = GameTerrainElement.ElementType.UNKNOWN;
+            GameTerrainElement.ElementType typeLeftNeighbour = GameTerrainElement.ElementType.UNKNOWN;
+            GameTerrainElement.ElementType typeRightNeighbour = GameTerrainElement.ElementType.UNKNOWN;
+            GameTerrainElement.ElementType typeCenterLeft = GameTerrainElement.ElementType.UNKNOWN;
+            GameTerrainElement.ElementType typeCenterRight = GameTerrainElement.ElementType.UNKNOWN;
+            GameTerrainElement.ElementType typeForward = GameTerrainElement.ElementType.UNKNOWN;
 
             if (idLeft >= 0)
             {
                 if (gameTerrain.gameTerrainElements_[idLeft].ColideWithSphere(positionLeft, upVector, _gameCube.radius_) == true)
                 {
-                    typeLeft = gameTerrain.gameTerrainElements_[idLeft].elementType_;
+                    typeLeftNeighbour = gameTerrain.gameTerrainElements_[idLeft].elementType_;
                 }
             }
             else
             {
-                typeLeft = GameTerrainElement.ElementType.GROUND;
+                typeLeftNeighbour = GameTerrainElement.ElementType.GROUND;
             }
             if (gameTerrain.gameTerrainElements_[id].ColideWithSphere(positionLeft, upVector, _gameCube.radius_) == true)
             {
-                typeCenter = gameTerrain.gameTerrainElements_[id].elementType_;
+                typeCenterLeft = gameTerrain.gameTerrainElements_[id].elementType_;
             }
 
             if (idRight >= 0)
             {
                 if (gameTerrain.gameTerrainElements_[idRight].ColideWithSphere(positionRight, upVector, _gameCube.radius_) == true)
                 {
-                    typeLeftFwd = gameTerrain.gameTerrainElements_[idRight].elementType_;
+                    typeRightNeighbour = gameTerrain.gameTerrainElements_[idRight].elementType_;
                 }
             }
             else
             {
-                typeLeftFwd = GameTerrainElement.ElementType.GROUND;
+                typeRightNeighbour = GameTerrainElement.ElementType.GROUND;
             }
             if (gameTerrain.gameTerrainElements_[id].ColideWithSphere(positionRight, upVector, _gameCube.radius_) == true)
             {
-                typeRight = gameTerrain.gameTerrainElements_[id].elementType_;
+                typeCenterRight = gameTerrain.gameTerrainElements_[id].elementType_;
             }
 
             if (_gameCube.positionInRing_.z + radius >= gameTerrain.width_)
@@ -787,20 +787,20 @@ namespace CubeTube
                 }
                 if (gameTerrainNext.gameTerrainElements_[id].ColideWithSphere(positionForward, upVector, _gameCube.radius_) == true)
                 {
-                    typeRightFwd = gameTerrainNext.gameTerrainElements_[id].elementType_;
+                    typeForward = gameTerrainNext.gameTerrainElements_[id].elementType_;
                 }
             }
             else
             {
                 if (gameTerrain.gameTerrainElements_[id].ColideWithSphere(positionForward, upVector, _gameCube.radius_) == true)
                 {
-                    typeRightFwd = gameTerrain.gameTerrainElements_[id].elementType_;
+                    typeForward = gameTerrain.gameTerrainElements_[id].elementType_;
                 }
             }
 
-            if ((typeRightFwd == GameTerrainElement.ElementType.ENEMY) ||
-                (typeLeft     == GameTerrainElement.ElementType.ENEMY) ||
-                (typeLeftFwd  == GameTerrainElement.ElementType.ENEMY))
+            if ((typeForward        == GameTerrainElement.ElementType.ENEMY) ||
+                (typeLeftNeighbour  == GameTerrainElement.ElementType.ENEMY) ||
+                (typeRightNeighbour == GameTerrainElement.ElementType.ENEMY))
             {
                 if (_gameCube.positionInRing_.y - _gameCube.radius_ < -_radius)
                 {
@@ -809,28 +809,28 @@ namespace CubeTube
                     _gameCube.StartDead();
                 }
             }
-            else if ((typeRightFwd  == GameTerrainElement.ElementType.EMPTY) && 
-                     (typeLeft      == GameTerrainElement.ElementType.EMPTY) && 
-                     (typeLeftFwd   == GameTerrainElement.ElementType.EMPTY)  ||
+            else if ((typeForward         == GameTerrainElement.ElementType.EMPTY) && 
+                     (typeLeftNeighbour   == GameTerrainElement.ElementType.EMPTY) && 
+                     (typeRightNeighbour  == GameTerrainElement.ElementType.EMPTY)  ||
 
-                     (typeRightFwd  == GameTerrainElement.ElementType.EMPTY) && 
-                     (typeCenter    == GameTerrainElement.ElementType.EMPTY) && 
-                     (typeLeftFwd   == GameTerrainElement.ElementType.EMPTY)  ||
+                     (typeForward         == GameTerrainElement.ElementType.EMPTY) && 
+                     (typeCenterLeft      == GameTerrainElement.ElementType.EMPTY) && 
+                     (typeRightNeighbour  == GameTerrainElement.ElementType.EMPTY)  ||
 
-                     (typeRightFwd  == GameTerrainElement.ElementType.EMPTY) && 
-                     (typeCenter    == GameTerrainElement.ElementType.EMPTY) && 
-                     (typeRight     == GameTerrainElement.ElementType.EMPTY)  ||
+                     (typeForward         == GameTerrainElement.ElementType.EMPTY) && 
+                     (typeCenterLeft      == GameTerrainElement.ElementType.EMPTY) && 
+                     (typeCenterRight     == GameTerrainElement.ElementType.EMPTY)  ||
 
-                     (typeRightFwd  == GameTerrainElement.ElementType.EMPTY) && 
-                     (typeLeft      == GameTerrainElement.ElementType.EMPTY) && 
-                     (typeRight     == GameTerrainElement.ElementType.EMPTY)
+                     (typeForward         == GameTerrainElement.ElementType.EMPTY) && 
+                     (typeLeftNeighbour   == GameTerrainElement.ElementType.EMPTY) && 
+                     (typeCenterRight     == GameTerrainElement.ElementType.EMPTY)
                      )
             {
                 _gameCube.StartFalling();
             }
-            else if ((typeRightFwd == GameTerrainElement.ElementType.UNKNOWN) ||
-                     (typeLeft     == GameTerrainElement.ElementType.UNKNOWN) ||
-                     (typeLeftFwd  == GameTerrainElement.ElementType.UNKNOWN)
+            else if ((typeForward        == GameTerrainElement.ElementType.UNKNOWN) ||
+                     (typeLeftNeighbour  == GameTerrainElement.ElementType.UNKNOWN) ||
+                     (typeRightNeighbour == GameTerrainElement.ElementType.UNKNOWN)
                      )
             {
                 if (_gameCube.positionInRing_.y - _gameCube.radius_ < -_radius)
