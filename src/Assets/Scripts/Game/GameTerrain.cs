@@ -7,7 +7,7 @@ namespace CubeTube
 {
     public class GameTerrain : MonoBehaviour
     {
-        private const int EMPTY_PROBABILITY = 50;
+        private const int START_LEFT_PROBABILITY = 50;
         public GameTerrainConfig gameTerrainConfig_;
         private const int TERRAIN_EDGE_NUMBER = 16;
         public const int TERRAIN_EDGE_NUMBER_SWING = 9;
@@ -298,7 +298,7 @@ namespace CubeTube
         {
             isStartMoveRight_ = true;
             nextConfigType_ = NEXT_CONFIG_TYPE_START_RIGHT;
-            if (Random.Range(0, 100) < EMPTY_PROBABILITY)
+            if (Random.Range(0, 100) < START_LEFT_PROBABILITY)
             {
                 isStartMoveRight_ = false;
                 nextConfigType_ = NEXT_CONFIG_TYPE_START_LEFT;
