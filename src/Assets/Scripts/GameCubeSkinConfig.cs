@@ -642,11 +642,11 @@ public class GameCubeSkinConfig : MonoBehaviour
             menuCubeSkin.gameObjectBottom_.SetActive(true);
             menuCubeSkin.gameObjectBottom_.transform.localPosition = Vector3.zero;
             menuCubeSkin.gameObjectBottom_.transform.localRotation = Quaternion.identity;
-            Vector3 pos = Vector3.zero;
-            Vector3 size = Vector3.zero;
-            pos.z = -2.0f;
-            size.z = 2.0f;
-            _gameCube.gameTerrain_.SetTerrainPrefabPosition(menuCubeSkin.gameObjectBottom_, 12, pos, size);
+            Vector3 positionStart = Vector3.zero;
+            Vector3 positionEnd = Vector3.zero;
+            positionStart.z = -2.0f;
+            positionEnd.z = 2.0f;
+            _gameCube.gameTerrain_.SetTerrainPrefabPosition(menuCubeSkin.gameObjectBottom_, 12, positionStart, positionEnd);
             _mainMenu.cubeSkins_.Add(menuCubeSkin);
 
         }
