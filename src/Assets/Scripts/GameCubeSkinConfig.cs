@@ -106,34 +106,34 @@ public class GameCubeSkinConfig : MonoBehaviour
         }
     }
 
-    public int GetSoundChangeDirection(int _skinId)
+    public int GetSoundChangeDirection(int _skinNumber)
     {
-        if (_skinId < 0 || _skinId >= skins.Length)
+        if (_skinNumber < 0 || _skinNumber >= skins.Length)
         {
             // error
             return -1;
         }
-        return skins[_skinId].soundChangeDirection_;
+        return skins[_skinNumber].soundChangeDirection_;
     }
 
-    public int GetSoundStart(int _skinId)
+    public int GetSoundStart(int _skinNumber)
     {
-        if (_skinId < 0 || _skinId >= skins.Length)
+        if (_skinNumber < 0 || _skinNumber >= skins.Length)
         {
             // error
             return -1;
         }
-        return skins[_skinId].soundStart_;
+        return skins[_skinNumber].soundStart_;
     }
 
-    public int GetSoundDeath(int _skinId)
+    public int GetSoundDeath(int _skinNumber)
     {
-        if (_skinId < 0 || _skinId >= skins.Length)
+        if (_skinNumber < 0 || _skinNumber >= skins.Length)
         {
             // error
             return -1;
         }
-        return skins[_skinId].soundDeath_;
+        return skins[_skinNumber].soundDeath_;
     }
 
 	void Awake () 
@@ -247,8 +247,8 @@ public class GameCubeSkinConfig : MonoBehaviour
     /// Changes the death prefab particles array
     /// </summary>
     /// <param name="_gameCube"></param>
-    /// <param name="_skinId"></param>
-    public void SetDeathSkin(CubeTube.GameCube _gameCube, int _skinId)
+    /// <param name="_skinNumber"></param>
+    public void SetDeathSkin(CubeTube.GameCube _gameCube, int _skinNumber)
     {
         if (_gameCube.cubeSkinDeathHitScript_ != null && _gameCube.cubeSkinDeathHitScript_.gameObject != null)
         {
@@ -265,16 +265,16 @@ public class GameCubeSkinConfig : MonoBehaviour
         }
         
         // config not loaded yet. its ok because it's before loading config
-        if (_skinId < 0 || _skinId >= skins.Length)
+        if (_skinNumber < 0 || _skinNumber >= skins.Length)
         {
             return;
         }
         // set skin from config
         GameObject go;
         // spawn skin hitting terrain if exists
-        if (skins[_skinId].cubeDeathHitPrefab_.deathPrefab_ != null)
+        if (skins[_skinNumber].cubeDeathHitPrefab_.deathPrefab_ != null)
         {
-            go = PoolManager.SpawnObject(skins[_skinId].cubeDeathHitPrefab_.deathPrefab_);
+            go = PoolManager.SpawnObject(skins[_skinNumber].cubeDeathHitPrefab_.deathPrefab_);
             _gameCube.cubeSkinDeathHitScript_ = go.GetComponent<CubeTube.GameCubeDeath>();
             if (_gameCube.cubeSkinDeathHitScript_ != null)
             {
@@ -290,9 +290,9 @@ public class GameCubeSkinConfig : MonoBehaviour
             }
         }
         // spawn skind falling terrain if exists
-        if (skins[_skinId].cubeDeathFallPrefab_.deathPrefab_ != null)
+        if (skins[_skinNumber].cubeDeathFallPrefab_.deathPrefab_ != null)
         {
-            go = PoolManager.SpawnObject(skins[_skinId].cubeDeathFallPrefab_.deathPrefab_);
+            go = PoolManager.SpawnObject(skins[_skinNumber].cubeDeathFallPrefab_.deathPrefab_);
             _gameCube.cubeSkinDeathFallScript_ = go.GetComponent<CubeTube.GameCubeDeath>();
             if (_gameCube.cubeSkinDeathFallScript_ != null)
             {
@@ -309,7 +309,7 @@ public class GameCubeSkinConfig : MonoBehaviour
         }
     }
 
-    public void SetSkin(CubeTube.GameCube _gameCube, int _skinId)
+    public void SetSkin(CubeTube.GameCube _gameCube, int _skinNumber)
     {
         // destroy old skin
         if (_gameCube.activeCubeSkin_ != null)
@@ -333,7 +333,7 @@ public class GameCubeSkinConfig : MonoBehaviour
             _gameCube.cubeSkinDeathFallScript_ = null;
         }
 
-        if (_skinId < 0 || _skinId >= skins.Length)
+        if (_skinNumber < 0 || _skinNumber >= skins.Length)
         {
             return;
         }
@@ -391,8 +391,8 @@ public class GameCubeSkinConfig : MonoBehaviour
         }
 
         /// set the current skin in game
-        int skinId = _mainMenu.cubeSkins_[_menuSkinId].skinId_;
-        if (skinId < 0 || skinId >= skins.Length)
+        int skinNumber = _mainMenu.cubeSkins_[_menuSkinId].skinId_;
+        if (skinNumber < 0 || skinNumber >= skins.Length)
         {
             // skip spawning skin (fallback skin?)
             return;
@@ -416,9 +416,9 @@ public class GameCubeSkinConfig : MonoBehaviour
         _gameCube.animator_ = _gameCube.activeCubeSkin_.GetComponentInChildren<Animator>();
         if (_gameCube.animator_ != null)
         {
-            _gameCube.animator_.runtimeAnimatorController = skins[skinId].animatorController_;
+            _gameCube.animator_.runtimeAnimatorController = skins[skinNumber].animatorController_;
         }
-        _gameCube.realTrailRenderer_.config_ = skins[skinId].trailConfig_;
+        _gameCube.realTrailRenderer_.config_ = skins[skinNumber].trailConfig_;
         if (_gameCube.activeCubeSkinScript_ != null)
         {
             _gameCube.realTrailRenderer_.target_ = _gameCube.activeCubeSkinScript_.trailTarget_;
@@ -439,17 +439,17 @@ public class GameCubeSkinConfig : MonoBehaviour
     public void CreateActiveCubeSkinConfig(CubeTube.GameCube _gameCube, CubeTube.MainMenu _mainMenu)
     {
         _mainMenu.activeCubeSkinConfig_.Clear();
-        int skinId = 0;
+        int skinNumber = 0;
         CubeTube.MainMenu.MenuCubeSkinConfig menuCubeSkinConfig;
         for (int i = 0; i < _mainMenu.cubeSkinConfig_.Count; ++i)
         {
-            skinId = GetSkinNumber(_mainMenu.cubeSkinConfig_[i].skinId_);
+            skinNumber = GetSkinNumber(_mainMenu.cubeSkinConfig_[i].skinId_);
             
-            if (skinId < 0)
+            if (skinNumber < 0)
             {
                 continue;
             }
-            if (skins[skinId].costType_ == SkinCostType.RENT_IN_SUMMARY && skins[skinId].useAmount_ == 0)
+            if (skins[skinNumber].costType_ == SkinCostType.RENT_IN_SUMMARY && skins[skinNumber].useAmount_ == 0)
             {
                 continue;
             }
@@ -533,11 +533,11 @@ public class GameCubeSkinConfig : MonoBehaviour
         return _menuCubeSkin;
     }
 
-    CubeTube.MainMenu.MenuCubeSkin SpawnMenuSkin(int _skinId)
+    CubeTube.MainMenu.MenuCubeSkin SpawnMenuSkin(int _skinNumber)
     {
         CubeTube.MainMenu.MenuCubeSkin menuCubeSkin = new CubeTube.MainMenu.MenuCubeSkin();
-        menuCubeSkin.skinId_ = _skinId;
-        menuCubeSkin.gameObject_ = PoolManager.SpawnObject(skins[_skinId].cubePrefab_);
+        menuCubeSkin.skinId_ = _skinNumber;
+        menuCubeSkin.gameObject_ = PoolManager.SpawnObject(skins[_skinNumber].cubePrefab_);
         menuCubeSkin.gameObject_.transform.SetParent(null);
         menuCubeSkin.gameObject_.SetActive(true);
         menuCubeSkin.gameObject_.transform.localPosition = Vector3.zero;
@@ -552,12 +552,12 @@ public class GameCubeSkinConfig : MonoBehaviour
         menuCubeSkin.animator_ = menuCubeSkin.gameObject_.GetComponentInChildren<Animator>();
         if (menuCubeSkin.animator_ != null)
         {
-            menuCubeSkin.animator_.runtimeAnimatorController = skins[_skinId].animatorController_;
+            menuCubeSkin.animator_.runtimeAnimatorController = skins[_skinNumber].animatorController_;
         }
         menuCubeSkin.idleAnimationHash_ = 0;
-        if ((menuCubeSkin.animator_ != null) && !string.IsNullOrEmpty(skins[_skinId].idleAnimation_))
+        if ((menuCubeSkin.animator_ != null) && !string.IsNullOrEmpty(skins[_skinNumber].idleAnimation_))
         {
-            menuCubeSkin.idleAnimationHash_ = Animator.StringToHash(skins[_skinId].idleAnimation_);
+            menuCubeSkin.idleAnimationHash_ = Animator.StringToHash(skins[_skinNumber].idleAnimation_);
             menuCubeSkin.animator_.Play(menuCubeSkin.idleAnimationHash_);
         }
         menuCubeSkin.gameCubeSkinScript_ = menuCubeSkin.gameObject_.GetComponentInChildren<CubeTube.GameCubeSkin>();
@@ -565,30 +565,30 @@ public class GameCubeSkinConfig : MonoBehaviour
         
         /// set custom material
         bool unlocked = false;
-        if (skins[_skinId].isUnknown_ && skins[_skinId].useAmount_ == 0)
+        if (skins[_skinNumber].isUnknown_ && skins[_skinNumber].useAmount_ == 0)
         {
             unlocked = true;
         }
 
-        for (int i = 0; i < skins[_skinId].materials_.Length; ++i)
+        for (int i = 0; i < skins[_skinNumber].materials_.Length; ++i)
         {
-            switch (skins[_skinId].materials_[i].type_)
+            switch (skins[_skinNumber].materials_[i].type_)
             {
                 case MaterialType.Cube: 
                 case MaterialType.CubeUnknown: // same renderer, different material
                     {
-                        if  ((unlocked && skins[_skinId].materials_[i].type_ == MaterialType.CubeUnknown) ||
-                            (!unlocked && skins[_skinId].materials_[i].type_ == MaterialType.Cube) )
+                        if  ((unlocked && skins[_skinNumber].materials_[i].type_ == MaterialType.CubeUnknown) ||
+                            (!unlocked && skins[_skinNumber].materials_[i].type_ == MaterialType.Cube) )
                         {
                             if (menuCubeSkin.gameCubeSkinScript_.cubeRenderer_ != null)
                             {
                                 /// set material
-                                menuCubeSkin.gameCubeSkinScript_.cubeRenderer_.material = skins[_skinId].materials_[i].material_;
+                                menuCubeSkin.gameCubeSkinScript_.cubeRenderer_.material = skins[_skinNumber].materials_[i].material_;
 
                                 /// set custom color
-                                for (int j = 0; j < skins[_skinId].materials_[i].materialColors_.Length; ++j)
+                                for (int j = 0; j < skins[_skinNumber].materials_[i].materialColors_.Length; ++j)
                                 {
-                                    menuCubeSkin.gameCubeSkinScript_.cubeRenderer_.material.SetColor(GetStringFromMaterialColorName(skins[_skinId].materials_[i].materialColors_[j].colorName_), skins[_skinId].materials_[i].materialColors_[j].color_);
+                                    menuCubeSkin.gameCubeSkinScript_.cubeRenderer_.material.SetColor(GetStringFromMaterialColorName(skins[_skinNumber].materials_[i].materialColors_[j].colorName_), skins[_skinNumber].materials_[i].materialColors_[j].color_);
                                 }
                             }
                         }
@@ -599,12 +599,12 @@ public class GameCubeSkinConfig : MonoBehaviour
                         if (menuCubeSkin.gameCubeSkinScript_.cubeGlowRenderer_ != null)
                         {
                             /// set material
-                            menuCubeSkin.gameCubeSkinScript_.cubeGlowRenderer_.material = skins[_skinId].materials_[i].material_;
+                            menuCubeSkin.gameCubeSkinScript_.cubeGlowRenderer_.material = skins[_skinNumber].materials_[i].material_;
 
                             /// set custom color
-                            for (int j = 0; j < skins[_skinId].materials_[i].materialColors_.Length; ++j)
+                            for (int j = 0; j < skins[_skinNumber].materials_[i].materialColors_.Length; ++j)
                             {
-                                menuCubeSkin.gameCubeSkinScript_.cubeGlowRenderer_.material.SetColor(GetStringFromMaterialColorName(skins[_skinId].materials_[i].materialColors_[j].colorName_), skins[_skinId].materials_[i].materialColors_[j].color_);
+                                menuCubeSkin.gameCubeSkinScript_.cubeGlowRenderer_.material.SetColor(GetStringFromMaterialColorName(skins[_skinNumber].materials_[i].materialColors_[j].colorName_), skins[_skinNumber].materials_[i].materialColors_[j].color_);
                             }
                         }
                     } break;
@@ -625,15 +625,15 @@ public class GameCubeSkinConfig : MonoBehaviour
 
         GameObject cubeBottomPrefab = _gameCube.gameTerrain_.gameTerrainConfig_.GetStandardPrefab(0, 0);
 
-        int skinId = 0;
+        int skinNumber = 0;
         /// set the current skin in game
         for (int i = 0; i < _mainMenu.activeCubeSkinConfig_.Count; ++i)
         {
-            skinId = GetSkinNumber(_mainMenu.activeCubeSkinConfig_[i].skinId_);
+            skinNumber = GetSkinNumber(_mainMenu.activeCubeSkinConfig_[i].skinId_);
 
             /// CUBE SKIN
             // spawn menu skin
-            menuCubeSkin = SpawnMenuSkin(skinId);
+            menuCubeSkin = SpawnMenuSkin(skinNumber);
 
             /// CUBE BOTTOM
             // spawn skin bottom terrain

@@ -15,12 +15,12 @@ namespace CubeTube
 				transform.rotation = _gameCube.activeCubeSkinScript_.trailTarget_.rotation;
 			}
 
-			int skinId = _gameCube.defaultSkinId_;
-			for (int m = 0; m < _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_.Length; m++)
+			int skinNumber = _gameCube.defaultSkinId_;
+			for (int m = 0; m < _skinConfig.skins[skinNumber].cubeDeathHitPrefab_.materials_.Length; m++)
 			{
-				for (int mc = 0; mc < _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_.Length; mc++)
+				for (int mc = 0; mc < _skinConfig.skins[skinNumber].cubeDeathHitPrefab_.materials_[m].materialColors_.Length; mc++)
 				{
-					_skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].color_);
+					_skinConfig.skins[skinNumber].cubeDeathHitPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinNumber].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinNumber].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].color_);
 				}
 			}
 		}
@@ -33,36 +33,36 @@ namespace CubeTube
 				transform.rotation = _gameCube.activeCubeSkinScript_.trailTarget_.rotation;
 			}
 
-			int skinId = _gameCube.defaultSkinId_;
-            for (int m = 0; m < _skinConfig.skins[skinId].cubeDeathFallPrefab_.materials_.Length; m++)
+			int skinNumber = _gameCube.defaultSkinId_;
+            for (int m = 0; m < _skinConfig.skins[skinNumber].cubeDeathFallPrefab_.materials_.Length; m++)
             {
-                for (int mc = 0; mc < _skinConfig.skins[skinId].cubeDeathFallPrefab_.materials_[m].materialColors_.Length; mc++)
+                for (int mc = 0; mc < _skinConfig.skins[skinNumber].cubeDeathFallPrefab_.materials_[m].materialColors_.Length; mc++)
                 {
-                    _skinConfig.skins[skinId].cubeDeathFallPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinId].cubeDeathFallPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinId].cubeDeathFallPrefab_.materials_[m].materialColors_[mc].color_);
+                    _skinConfig.skins[skinNumber].cubeDeathFallPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinNumber].cubeDeathFallPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinNumber].cubeDeathFallPrefab_.materials_[m].materialColors_[mc].color_);
                 }
             }
         }
 
         public void SetUnknownUnlockMaterialsFromConfig(MainMenu.MenuCubeSkin _menuCubeSkin, GameCubeSkinConfig _skinConfig)
         {
-            int skinId = _menuCubeSkin.skinId_;
-            if(_skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_.Length > 0)
+            int skinNumber = _menuCubeSkin.skinId_;
+            if(_skinConfig.skins[skinNumber].cubeUnknownUnlockPrefab_.materials_.Length > 0)
             {
-                for (int m = 0; m < _skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_.Length; m++)
+                for (int m = 0; m < _skinConfig.skins[skinNumber].cubeUnknownUnlockPrefab_.materials_.Length; m++)
                 {
-                    for (int mc = 0; mc < _skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_[m].materialColors_.Length; mc++)
+                    for (int mc = 0; mc < _skinConfig.skins[skinNumber].cubeUnknownUnlockPrefab_.materials_[m].materialColors_.Length; mc++)
                     {
-                        _skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinId].cubeUnknownUnlockPrefab_.materials_[m].materialColors_[mc].color_);
+                        _skinConfig.skins[skinNumber].cubeUnknownUnlockPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinNumber].cubeUnknownUnlockPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinNumber].cubeUnknownUnlockPrefab_.materials_[m].materialColors_[mc].color_);
                     }
                 }
             }
             else
             {
-                for (int m = 0; m < _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_.Length; m++)
+                for (int m = 0; m < _skinConfig.skins[skinNumber].cubeDeathHitPrefab_.materials_.Length; m++)
                 {
-                    for (int mc = 0; mc < _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_.Length; mc++)
+                    for (int mc = 0; mc < _skinConfig.skins[skinNumber].cubeDeathHitPrefab_.materials_[m].materialColors_.Length; mc++)
                     {
-                        _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinId].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].color_);
+                        _skinConfig.skins[skinNumber].cubeDeathHitPrefab_.materials_[m].material_.SetColor(GameCubeSkinConfig.GetStringFromMaterialColorName(_skinConfig.skins[skinNumber].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].colorName_), _skinConfig.skins[skinNumber].cubeDeathHitPrefab_.materials_[m].materialColors_[mc].color_);
                     }
                 }
             }
