@@ -149,11 +149,9 @@ public class GameCubeSkinConfig : MonoBehaviour
 
     void LoadConfigFromSave()
     {
-        int skinAmount;
         for (int i = 0; i < skins.Length; ++i)
         {
-            skinAmount = CubeTube.GameSave.GetSkinUseNumber(skins[i].id_);
-            skins[i].useAmount_ = skinAmount;
+            skins[i].useAmount_ = CubeTube.GameSave.GetSkinUseNumber(skins[i].id_);
         }
     }
 

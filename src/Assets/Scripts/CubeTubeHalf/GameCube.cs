@@ -202,11 +202,9 @@ namespace CubeTubeHalf
 				{
 					runMove(_time);
 
-					float forwardSpeed = FORWARD_SPEED;
-
 					speedDown_ += GRAVITY_ACCELERATION * _time;
 
-					gameTerrain_.MoveForward(this, forwardSpeed, _time);
+					gameTerrain_.MoveForward(this, FORWARD_SPEED, _time);
 
 				}
 				break;
@@ -215,11 +213,9 @@ namespace CubeTubeHalf
 				{
 					runMove(_time);
 					
-					float forwardSpeed = FORWARD_SPEED;
-					
 					speedDown_ += GRAVITY_ACCELERATION * _time;
 
-					gameTerrain_.MoveForward(this, forwardSpeed, _time);
+					gameTerrain_.MoveForward(this, FORWARD_SPEED, _time);
 
 					if(stateTimer_ > SWIPE_MOVE_TIME_MAX)
 					{

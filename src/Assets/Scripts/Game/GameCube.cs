@@ -464,11 +464,9 @@ namespace CubeTube
                     {
                         runMove(_time);
 
-                        float speedForwardCurrent = FORWARD_SPEED;
-
                         speedDown_ += GRAVITY_ACCELERATION * _time;
 
-                        gameTerrain_.MoveForward(this, speedForwardCurrent, _time);
+                        gameTerrain_.MoveForward(this, FORWARD_SPEED, _time);
 
                         EventChangeDistance(GetDistance());
 
@@ -494,11 +492,9 @@ namespace CubeTube
 
                 case State.FALLING:
                     {
-                        float speedForwardCurrent = FORWARD_SPEED;
-
                         speedDown_ += GRAVITY_ACCELERATION * _time;
 
-                        gameTerrain_.MoveForward(this, speedForwardCurrent, _time);
+                        gameTerrain_.MoveForward(this, FORWARD_SPEED, _time);
 
                         if (positionInRing_.y < -gameTerrain_.previousTerrainRadiusEnd_ + radius_ - deathFallDepth_)
                         {
@@ -1255,8 +1251,7 @@ namespace CubeTube
 
         public void CollideWithCollectable(GameCollectable _gameCollectable)
         {
-            GameCollectable.Type type = _gameCollectable.type_;
-            switch (type)
+            switch (_gameCollectable.type_)
             {
                 case GameCollectable.Type.COINS:
                     {
