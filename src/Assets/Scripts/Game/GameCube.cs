@@ -58,6 +58,8 @@ namespace CubeTube
 
         private const float SWIPE_MOVE_TIME_MAX = 0.25f;
 
+        private const float SWIPE_ANGLE = 60f;
+
         private const float MOVE_RIGHT_SPEED_MAX = 240f;
         private const float MOVE_RIGHT_SPEED_ALWAYS_MAX = 160f;
         private const float MOVE_RIGHT_ACCELERATION_ALWAYS_MAX = 2000f;
@@ -822,7 +824,7 @@ namespace CubeTube
                             if (moveRightSpeed_ > 0f)
                             {
 
-                                endSwipeAngle_ -= FORWARD_SPEED;
+                                endSwipeAngle_ -= SWIPE_ANGLE;
                                 moveRightSpeed_ = 0f - MOVE_RIGHT_SPEED_MAX;
                             }
                             return;
@@ -831,7 +833,7 @@ namespace CubeTube
                         swiping_ = true;
 
                         startSwipeAngle_ = positionInRing_.x;
-                        endSwipeAngle_ = startSwipeAngle_ - FORWARD_SPEED;
+                        endSwipeAngle_ = startSwipeAngle_ - SWIPE_ANGLE;
                         moveRightSpeed_ = 0f - MOVE_RIGHT_SPEED_MAX;
                         break;
                     }
@@ -858,7 +860,7 @@ namespace CubeTube
                         {
                             if (moveRightSpeed_ < 0f)
                             {
-                                endSwipeAngle_ += FORWARD_SPEED;
+                                endSwipeAngle_ += SWIPE_ANGLE;
                                 moveRightSpeed_ = MOVE_RIGHT_SPEED_MAX;
                             }
                             return;
@@ -867,7 +869,7 @@ namespace CubeTube
                         swiping_ = true;
 
                         startSwipeAngle_ = positionInRing_.x;
-                        endSwipeAngle_ = startSwipeAngle_ + FORWARD_SPEED;
+                        endSwipeAngle_ = startSwipeAngle_ + SWIPE_ANGLE;
                         moveRightSpeed_ = MOVE_RIGHT_SPEED_MAX;
                         break;
                     }

@@ -116,7 +116,7 @@ namespace CubeTube
                     continue;
                 }
                 Vector3 position = terrain.gameTerrainElements_[id].transform.position;
-                if (id == TERRAIN_EDGE_NUMBER_SWING_START || id == 0)
+                if (id == TERRAIN_EDGE_NUMBER_SWING - 1 || id == 0)
                 {
                 }
                 else
