@@ -476,10 +476,10 @@ public class GameCubeSkinConfig : MonoBehaviour
     public CubeTube.MainMenu.MenuCubeSkin UnlockActiveUnknownMenuSkin(CubeTube.MainMenu.MenuCubeSkin _menuCubeSkin)
     {
         int skinNumber = _menuCubeSkin.skinId_;
-        bool unlocked = false;
+        bool showUnknown = false;
         if (skins[skinNumber].isUnknown_ && skins[skinNumber].useAmount_ == 0)
         {
-            unlocked = true;
+            showUnknown = true;
         }
 
         for (int i = 0; i < skins[skinNumber].materials_.Length; ++i)
@@ -489,8 +489,8 @@ public class GameCubeSkinConfig : MonoBehaviour
                 case MaterialType.Cube:
                 case MaterialType.CubeUnknown: // same renderer, different material
                     {
-                        if ( (unlocked && skins[skinNumber].materials_[i].type_ == MaterialType.CubeUnknown) || 
-                            (!unlocked && skins[skinNumber].materials_[i].type_ == MaterialType.Cube) )
+                        if ( (showUnknown && skins[skinNumber].materials_[i].type_ == MaterialType.CubeUnknown) || 
+                            (!showUnknown && skins[skinNumber].materials_[i].type_ == MaterialType.Cube) )
                         {
                             if (_menuCubeSkin.gameCubeSkinScript_.cubeRenderer_ != null)
                             {
@@ -562,10 +562,10 @@ public class GameCubeSkinConfig : MonoBehaviour
         menuCubeSkin.gameCubeSkinScript_.particleSystem_ = null;
         
         /// set custom material
-        bool unlocked = false;
+        bool showUnknown = false;
         if (skins[_skinNumber].isUnknown_ && skins[_skinNumber].useAmount_ == 0)
         {
-            unlocked = true;
+            showUnknown = true;
         }
 
         for (int i = 0; i < skins[_skinNumber].materials_.Length; ++i)
@@ -575,8 +575,8 @@ public class GameCubeSkinConfig : MonoBehaviour
                 case MaterialType.Cube: 
                 case MaterialType.CubeUnknown: // same renderer, different material
                     {
-                        if  ((unlocked && skins[_skinNumber].materials_[i].type_ == MaterialType.CubeUnknown) ||
-                            (!unlocked && skins[_skinNumber].materials_[i].type_ == MaterialType.Cube) )
+                        if  ((showUnknown && skins[_skinNumber].materials_[i].type_ == MaterialType.CubeUnknown) ||
+                            (!showUnknown && skins[_skinNumber].materials_[i].type_ == MaterialType.Cube) )
                         {
                             if (menuCubeSkin.gameCubeSkinScript_.cubeRenderer_ != null)
                             {
