@@ -191,8 +191,8 @@ namespace CubeTube
 				return;
 			}
 
-			GameCubeSkinConfig gameCubeSkinConfig_ = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_;
-			GameCubeSkinConfig.CubeSkin cubeSkin = gameCubeSkinConfig_.skins[activeSkinId_];
+			GameCubeSkinConfig gameCubeSkinConfig = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_;
+			GameCubeSkinConfig.CubeSkin cubeSkin = gameCubeSkinConfig.skins[activeSkinId_];
 
 			if(cubeSkin.costType_ == GameCubeSkinConfig.SkinCostType.BUY)
 			{
@@ -359,15 +359,15 @@ namespace CubeTube
 
 		void RemoveCubeSkinPrefab()
 		{
-			GameCubeSkinConfig gameCubeSkinConfig_ = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_;
-			gameCubeSkinConfig_.HideSummaryMenuSkin(this);
+			GameCubeSkinConfig gameCubeSkinConfig = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_;
+			gameCubeSkinConfig.HideSummaryMenuSkin(this);
 		}
 
 		void AddCubeSkinPrefab()
 		{
-			GameCubeSkinConfig gameCubeSkinConfig_ = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_;
-			gameCubeSkinConfig_.HideSummaryMenuSkin(this);
-			gameCubeSkinConfig_.ShowSummaryMenuSkin(this);
+			GameCubeSkinConfig gameCubeSkinConfig = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_;
+			gameCubeSkinConfig.HideSummaryMenuSkin(this);
+			gameCubeSkinConfig.ShowSummaryMenuSkin(this);
 		}
 
 		void ShowCubeSkinPrefab()
@@ -390,30 +390,30 @@ namespace CubeTube
 			rentAvailableSkinsList_.Clear();
 			buySaleAvailableSkinsList_.Clear();
 
-			GameCubeSkinConfig gameCubeSkinConfig_ = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_;
+			GameCubeSkinConfig gameCubeSkinConfig = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_;
 			MainMenu mainMenu = MenuFlow.Instance.mainMenu_;
 
 			int coinsAmount = GameSave.GetCoins();
 			int cost = 0;
-			for (int i = 0; i < gameCubeSkinConfig_.skins.Length; i++)
+			for (int i = 0; i < gameCubeSkinConfig.skins.Length; i++)
 			{
-				if(gameCubeSkinConfig_.skins[i].useAmount_ == 0 && gameCubeSkinConfig_.skins[i].costType_ == GameCubeSkinConfig.SkinCostType.BUY)
+				if(gameCubeSkinConfig.skins[i].useAmount_ == 0 && gameCubeSkinConfig.skins[i].costType_ == GameCubeSkinConfig.SkinCostType.BUY)
 				{
-					cost = GetSkinCostAfterSale(gameCubeSkinConfig_.skins[i], saleAmount_);
-					if(coinsAmount >= cost && mainMenu.IsSkinAvailableInMenu(gameCubeSkinConfig_.skins[i].id_))
+					cost = GetSkinCostAfterSale(gameCubeSkinConfig.skins[i], saleAmount_);
+					if(coinsAmount >= cost && mainMenu.IsSkinAvailableInMenu(gameCubeSkinConfig.skins[i].id_))
 					{
 						buySaleAvailableSkinsList_.Add(i);
 					}
 				}
 			}
-			for (int i = 0; i < gameCubeSkinConfig_.skins.Length; i++)
+			for (int i = 0; i < gameCubeSkinConfig.skins.Length; i++)
 			{
-				if(gameCubeSkinConfig_.skins[i].useAmount_ == 0)
+				if(gameCubeSkinConfig.skins[i].useAmount_ == 0)
 				{
-					if(gameCubeSkinConfig_.skins[i].costType_ == GameCubeSkinConfig.SkinCostType.RENT_IN_SUMMARY ||
-					   gameCubeSkinConfig_.skins[i].costType_ == GameCubeSkinConfig.SkinCostType.RENT)
+					if(gameCubeSkinConfig.skins[i].costType_ == GameCubeSkinConfig.SkinCostType.RENT_IN_SUMMARY ||
+					   gameCubeSkinConfig.skins[i].costType_ == GameCubeSkinConfig.SkinCostType.RENT)
 					{
-						if(mainMenu.IsSkinAvailableInMenu(gameCubeSkinConfig_.skins[i].id_))
+						if(mainMenu.IsSkinAvailableInMenu(gameCubeSkinConfig.skins[i].id_))
 						{
 							rentAvailableSkinsList_.Add(i);
 						}
@@ -585,7 +585,7 @@ namespace CubeTube
 
 		bool PurchaseActiveSkin()
 		{
-			GameCubeSkinConfig gameCubeSkinConfig_ = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_;
+			GameCubeSkinConfig gameCubeSkinConfig = MenuFlow.Instance.gameRace_.gameCube_.gameCubeSkinConfig_;
 
 			if( activeSkinId_ < 0)
 			{
@@ -593,7 +593,7 @@ namespace CubeTube
 				return false;
 			}
 
-			GameCubeSkinConfig.CubeSkin cubeSkin = gameCubeSkinConfig_.skins[activeSkinId_];
+			GameCubeSkinConfig.CubeSkin cubeSkin = gameCubeSkinConfig.skins[activeSkinId_];
 
 			switch(cubeSkin.costType_)
 			{
