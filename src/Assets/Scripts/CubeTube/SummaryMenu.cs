@@ -532,9 +532,9 @@ namespace CubeTube
 				QuaneRen.SetActive(buySkinButton_, false);
 				QuaneRen.SetActive(getCoinsButton_, true);
 
-				string amounStr = QuaneRen.CreateString(MassGameCustom.COINS_AMOUNT_FOR_AD);
+				string amountStr = QuaneRen.CreateString(MassGameCustom.COINS_AMOUNT_FOR_AD);
 				string coinsText = MassText.Text("SummaryGetCoinsWatchVideoTitle");
-				coinsText = coinsText.Replace("$CoinsAmount$", amounStr);
+				coinsText = coinsText.Replace("$CoinsAmount$", amountStr);
 				coinsAmountForWatchVideoText_.text = coinsText;
 			}
 			counterWithoutSale_++;
@@ -563,9 +563,9 @@ namespace CubeTube
 
 		void ShowCoinsAddedPopup()
 		{
-			string scoreStr = QuaneRen.CreateString(rentReward_);
+			string coinsStr = QuaneRen.CreateString(rentReward_);
 			string text = MassText.Text("RewardCoinsReceivedText");
-			text = text.Replace("$CoinsAmount$", scoreStr);
+			text = text.Replace("$CoinsAmount$", coinsStr);
 
 			MenuFlow.Instance.ShowPopupMenuOneButton(MassText.Text("RewardCoinsReceivedTitle"), text, null, null, MassText.Text("RewardCoinsReceivedButton"), (PopupMenu _popupMenu) => {
 
