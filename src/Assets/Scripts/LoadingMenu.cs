@@ -80,18 +80,18 @@ namespace CubeTube
 
         void SetLoadingProgress()
         {
-            float temp = stateProgress_;
+            float progress = stateProgress_;
 
-            if (temp < 0f)
+            if (progress < 0f)
             {
-                temp = 0f;
+                progress = 0f;
             }
-            else if (temp > 1f)
+            else if (progress > 1f)
             {
-                temp = 1f;
+                progress = 1f;
             }
 
-            float value = (startStateProgress_ + temp * (endStateProgress_ - startStateProgress_)) / loadingProgressMax_;
+            float value = (startStateProgress_ + progress * (endStateProgress_ - startStateProgress_)) / loadingProgressMax_;
 
             if (previousSliderValue_ != value)
             {
@@ -102,14 +102,14 @@ namespace CubeTube
 
         void SetFadeImage()
         {
-            float temp = stateProgress_;
+            float progress = stateProgress_;
 
-            if (temp > 1f)
+            if (progress > 1f)
             {
-                temp = 1f;
+                progress = 1f;
             }
 
-            fadeCanvasGroup_.alpha = temp;
+            fadeCanvasGroup_.alpha = progress;
         }
 
         void StartState(State _state)
