@@ -66,7 +66,7 @@ namespace CubeTube
 			int seconds = 0;
 			DateTime date = DateTime.Now;
 			TimeSpan timeSpan = date.TimeOfDay;
-			DateTime edited_date = date.Add(-timeSpan);
+			DateTime today = date.Add(-timeSpan);
 			DateTime localDate;
 
 			for (int i = 0; i < localNotifications_.Length; i++)
@@ -77,7 +77,7 @@ namespace CubeTube
 					continue;
 				}
 
-				localDate = edited_date.AddDays(localNotifications_[i].day_).AddHours(localNotifications_[i].hour_).AddMinutes(-UnityEngine.Random.Range(0, 60));
+				localDate = today.AddDays(localNotifications_[i].day_).AddHours(localNotifications_[i].hour_).AddMinutes(-UnityEngine.Random.Range(0, 60));
 				seconds = (int)((localDate - date).TotalMilliseconds / 1000);
 				MassPack.LocalNotificationSendMessageWithId(localNotifications_[i].id_, text, seconds, localNotifications_[i].sound_, 1);
 			}
