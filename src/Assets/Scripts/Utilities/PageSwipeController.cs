@@ -79,14 +79,14 @@ public class PageSwipeController : MonoBehaviour {
 		bool internalInput = false;
 		for (int i =0; i<Input.touchCount; i++)
 		{
-			Touch tempTouch = Input.GetTouch(i);
+			Touch touch = Input.GetTouch(i);
 			if(!swipeStarted_)
 			{
-				if(tempTouch.phase == TouchPhase.Began && IsPositionInsideRectangle(tempTouch.position))
+				if(touch.phase == TouchPhase.Began && IsPositionInsideRectangle(touch.position))
 				{
-					previousTouchPosition_ = tempTouch.position;
-					lastTouchPosition_ = tempTouch.position;
-					swipeTouchId_ = tempTouch.fingerId;
+					previousTouchPosition_ = touch.position;
+					lastTouchPosition_ = touch.position;
+					swipeTouchId_ = touch.fingerId;
 					swipeStarted_ = true;
 					swipeEnded_ = false;
 					
@@ -102,11 +102,11 @@ public class PageSwipeController : MonoBehaviour {
 				}
 			}else{
 				// swipeStarted
-				if(tempTouch.fingerId == swipeTouchId_)
+				if(touch.fingerId == swipeTouchId_)
 				{
-					if(tempTouch.phase == TouchPhase.Moved || tempTouch.phase == TouchPhase.Stationary)
+					if(touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)
 					{
-						lastTouchPosition_ = tempTouch.position;
+						lastTouchPosition_ = touch.position;
 						if(Time.deltaTime > 0)
 						{
 							for (int j=SWIPE_SPEED_NUMBER_MAX-1; j>=1; j--)
@@ -132,9 +132,9 @@ public class PageSwipeController : MonoBehaviour {
 						
 						internalInput = true;
 						break;
-					}else if(tempTouch.phase == TouchPhase.Ended || tempTouch.phase == TouchPhase.Canceled)
+					}else if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 					{
-						lastTouchPosition_ = tempTouch.position;
+						lastTouchPosition_ = touch.position;
 						swipeStarted_ = false;
 
 						if(!swipeEnded_)
