@@ -482,7 +482,7 @@ namespace CubeTube
 			{
 				for (int i = 0; i < FIRST_SALE_AMOUNT; i++)
 				{
-					activeSkinId_ = buySaleAvailableSkinsList_[Random.Range(0, (int)buySaleAvailableSkinsList_.Count)];
+					activeSkinId_ = buySaleAvailableSkinsList_[Random.Range(0, buySaleAvailableSkinsList_.Count)];
 					if(activeSkinId_ != previousActiveSkinId_)
 					{
 						break;
@@ -508,7 +508,7 @@ namespace CubeTube
 			{
 				for (int i = 0; i < FIRST_SALE_AMOUNT; i++)
 				{
-					activeSkinId_ = rentAvailableSkinsList_[Random.Range(0, (int)rentAvailableSkinsList_.Count)];
+					activeSkinId_ = rentAvailableSkinsList_[Random.Range(0, rentAvailableSkinsList_.Count)];
 					if(activeSkinId_ != previousActiveSkinId_)
 					{
 						break;

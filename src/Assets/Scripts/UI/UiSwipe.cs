@@ -79,7 +79,7 @@ namespace UnityEngine.UI
 				swipeSpeedAverage_ = Vector3.zero;
 				for (int i = 0; i < swipeSpeedNumber_; ++i)
 					swipeSpeedAverage_ += swipeSpeed_[i];
-				swipeSpeedAverage_ /= (float) swipeSpeedNumber_;
+				swipeSpeedAverage_ /= swipeSpeedNumber_;
 			} else {
 				if (swipeStarted_) {
 					swipeStarted_ = false;
