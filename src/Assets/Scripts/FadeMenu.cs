@@ -41,7 +41,7 @@ namespace CubeTube
                 eventFadeStart_();
             }
 
-            moverTimer_.MoveTo(_time, 1.0f, 0.0f, new Action(EventMoveToSuccess), EventMoveToProgress);
+            moverTimer_.MoveTo(_time, 1.0f, 0.0f, EventMoveToSuccess, EventMoveToProgress);
         }
 
         public void ShowFadeOut(Action _eventFadeStart = null, Action _eventFadeEnd = null, Action<float> _eventFadeProgress = null, float _time = FADE_TIME)
@@ -61,7 +61,7 @@ namespace CubeTube
             {
                 eventFadeStart_();
             }
-            moverTimer_.MoveTo(_time, 0.0f, 1.0f, new Action(EventMoveToSuccess), EventMoveToProgress);
+            moverTimer_.MoveTo(_time, 0.0f, 1.0f, EventMoveToSuccess, EventMoveToProgress);
         }
 
         void EventMoveToSuccess()
