@@ -267,7 +267,7 @@ namespace CubeTube
 		void StartRentSkinTimer()
 		{
 			CancelInvoke("RunRentSkinTimer");
-			Invoke("RunRentSkinTimer", 10.0f);
+			Invoke("RunRentSkinTimer", MainMenu.RENT_SKIN_TIMER);
 		}
 		
 		void StopRentSkinTimer()
