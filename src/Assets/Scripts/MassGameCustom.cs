@@ -360,7 +360,7 @@ namespace CubeTube
             if (!String.IsNullOrEmpty(_result.Error))
             {
                 QuaneRen.Log("_ServerConfigResult Error Response:\n" + _result.Error);
-                EventMassGameServerConfigError(PLAYS_FROM_START, _result.Error);
+                EventMassGameServerConfigError(10, _result.Error);
             }
             else
             {
@@ -373,7 +373,7 @@ namespace CubeTube
                 }
                 else
                 {
-                    EventMassGameServerConfigError(PLAYS_FROM_START * 2, _result.Text);
+                    EventMassGameServerConfigError(20, _result.Text);
                 }
             }
         }

@@ -480,7 +480,7 @@ namespace CubeTube
 
 			if(which == 0)
 			{
-				for (int i = 0; i < FIRST_SALE_AMOUNT; i++)
+				for (int i = 0; i < 10; i++)
 				{
 					activeSkinId_ = buySaleAvailableSkinsList_[Random.Range(0, buySaleAvailableSkinsList_.Count)];
 					if(activeSkinId_ != previousActiveSkinId_)
@@ -506,7 +506,7 @@ namespace CubeTube
 			}
 			else if(which == 1)
 			{
-				for (int i = 0; i < FIRST_SALE_AMOUNT; i++)
+				for (int i = 0; i < 10; i++)
 				{
 					activeSkinId_ = rentAvailableSkinsList_[Random.Range(0, rentAvailableSkinsList_.Count)];
 					if(activeSkinId_ != previousActiveSkinId_)

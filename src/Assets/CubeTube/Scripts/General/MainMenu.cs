@@ -763,7 +763,7 @@ public class MainMenu : MonoBehaviour
 			{
 				MoveSkins(swipeSpeed_ * _time);
 				swipeSpeed_ -= swipeDeacceleration_ * _time;
-				if (swipeSpeed_ < menuStartTime_ && currentActiveSkinPosition_ <= 0f)
+				if (swipeSpeed_ < 1.5f && currentActiveSkinPosition_ <= 0f)
 				{
 					swipeSpeed_ = 0f;
 				}
@@ -783,7 +783,7 @@ public class MainMenu : MonoBehaviour
 				{
 					if (Mathf.Abs(currentActiveSkinPosition_) > 0.001f)
 					{
-						currentActiveSkinPosition_ = Mathf.SmoothStep(currentActiveSkinPosition_, 0f, RENT_SKIN_TIMER * _time);
+						currentActiveSkinPosition_ = Mathf.SmoothStep(currentActiveSkinPosition_, 0f, 10f * _time);
 						MoveSkins(0);
 					}
 					else
