@@ -65,13 +65,13 @@ namespace UnityEngine.UI
 			if (!IsActive())
 				return;
 
-            float frameTimePercent = QuaneRen.GetFrameTime(Time.smoothDeltaTime);
+            float frameTime = QuaneRen.GetFrameTime(Time.smoothDeltaTime);
 
 			if (m_Dragging) {
 				for (int i = SWIPE_SPEED_NUMBER_MAX - 1; i >= 1; --i)
 					swipeSpeed_[i] = swipeSpeed_[i - 1];
 
-				swipeSpeed_[0] = (lastTouchPosition_ - previousTouchPosition_) / frameTimePercent;
+				swipeSpeed_[0] = (lastTouchPosition_ - previousTouchPosition_) / frameTime;
 				swipeSpeedNumber_++;
 				if (swipeSpeedNumber_ > SWIPE_SPEED_NUMBER_MAX)
 					swipeSpeedNumber_ = SWIPE_SPEED_NUMBER_MAX;
