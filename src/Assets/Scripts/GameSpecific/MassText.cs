@@ -113,8 +113,8 @@ public class MassText : SolvaVo.Collections.Singleton<MassText>
 			firstLanguageName_ = null;
 			config_.Clear();
 
-			List<object> listOfWishes = objectValue as List<object>;
-			foreach (object item in listOfWishes)
+			List<object> languageList = objectValue as List<object>;
+			foreach (object item in languageList)
 			{
 				Dictionary<string, object> languageDictionary = item as Dictionary<string, object>;
 
@@ -171,13 +171,13 @@ public class MassText : SolvaVo.Collections.Singleton<MassText>
 		{
 			texts_.Clear();
 
-			List<object> listOfWishes = objectValue as List<object>;
-			foreach (object item in listOfWishes)
+			List<object> textList = objectValue as List<object>;
+			foreach (object item in textList)
 			{
-				Dictionary<string, object> languageDictionary = item as Dictionary<string, object>;
+				Dictionary<string, object> textDictionary = item as Dictionary<string, object>;
 
-				string id = QuaneRen.GetStringValueFromDictionary(languageDictionary, "id");
-				string txt = QuaneRen.GetStringValueFromDictionary(languageDictionary, "txt");
+				string id = QuaneRen.GetStringValueFromDictionary(textDictionary, "id");
+				string txt = QuaneRen.GetStringValueFromDictionary(textDictionary, "txt");
 
 				texts_[id] = txt;
 			}
