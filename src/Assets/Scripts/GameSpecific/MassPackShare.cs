@@ -118,17 +118,17 @@ public class MassPackShare : SolvaVo.Collections.Singleton<MassPackShare>
         StartCoroutine(_AddHudToScreenshotAndSaveToDiscCoroutine(_hudCamera, _imageName));
     }
 
-	private IEnumerator _AddHudToScreenshotAndSaveToDiscCoroutine(Camera _gameCamera, string _imageName)
+	private IEnumerator _AddHudToScreenshotAndSaveToDiscCoroutine(Camera _hudCamera, string _imageName)
     {
 
-        if (_gameCamera != null)
+        if (_hudCamera != null)
         {
-            _gameCamera.gameObject.SetActive(true);
+            _hudCamera.gameObject.SetActive(true);
             yield return new WaitForEndOfFrame();
 
-            _gameCamera.targetTexture = screenshotRenderTexture_;
-            _gameCamera.Render();
-            _gameCamera.targetTexture = null;
+            _hudCamera.targetTexture = screenshotRenderTexture_;
+            _hudCamera.Render();
+            _hudCamera.targetTexture = null;
 
             if (isScreenshotTaken_)
             {
@@ -151,7 +151,7 @@ public class MassPackShare : SolvaVo.Collections.Singleton<MassPackShare>
                 Object.Destroy(screenshotTexture);
             }
 
-            _gameCamera.gameObject.SetActive(false);
+            _hudCamera.gameObject.SetActive(false);
         }
     }
 
