@@ -35,23 +35,23 @@ namespace JalvaBex.MiniJSON {
 				return false;
 			}
 
-			Type valueType_ = typeof( T );
-			if( valueType_ == typeof( int ) ) {
+			Type valueType = typeof( T );
+			if( valueType == typeof( int ) ) {
 				dictionary[key] = value;
-			} else if( valueType_ == typeof( long ) ) {
+			} else if( valueType == typeof( long ) ) {
 				dictionary[key] = value;
-			} else if( valueType_ == typeof( float ) ) {
+			} else if( valueType == typeof( float ) ) {
 				dictionary[key] = value;
-			} else if( valueType_ == typeof( bool ) ) {
+			} else if( valueType == typeof( bool ) ) {
 				dictionary[key] = value;
-			} else if( valueType_ == typeof( string ) ) {
+			} else if( valueType == typeof( string ) ) {
 				dictionary[key] = value;
-			} else if( valueType_ == typeof( JSON ) ) {
+			} else if( valueType == typeof( JSON ) ) {
 				JSON json = value as JSON;
 				if( json != null ) {
 					dictionary[key] = json.dictionary;
 				}
-			} else if( valueType_ == typeof( List<JSON> ) ) {
+			} else if( valueType == typeof( List<JSON> ) ) {
 				List<JSON> jsonList = value as List<JSON>;
 				if( jsonList != null ) {
 					List<object> sourceData = new List<object>( jsonList.Count );
@@ -61,14 +61,14 @@ namespace JalvaBex.MiniJSON {
 					}
 					dictionary[key] = sourceData;
 				}
-			} else if( valueType_ == typeof( UnityEngine.Vector3 ) ) {
+			} else if( valueType == typeof( UnityEngine.Vector3 ) ) {
 				Vector3 vector = (Vector3)( ( object )value );
 				List<object> sourceData = new List<object>(3);
 				sourceData.Add( vector.x );
 				sourceData.Add( vector.y );
 				sourceData.Add( vector.z );
 				dictionary[key] = sourceData;
-			} else if( valueType_ == typeof( UnityEngine.Color ) ) {
+			} else if( valueType == typeof( UnityEngine.Color ) ) {
 				Color color = (Color)( ( object )value );
 				List<object> sourceData = new List<object>(4);
 				sourceData.Add( color.r );
@@ -76,7 +76,7 @@ namespace JalvaBex.MiniJSON {
 				sourceData.Add( color.b );
 				sourceData.Add( color.a );
 				dictionary[key] = sourceData;
-			} else if( valueType_ == typeof( UnityEngine.Quaternion ) ) {
+			} else if( valueType == typeof( UnityEngine.Quaternion ) ) {
 				Quaternion quaternion = (Quaternion)( ( object )value );
 				List<object> sourceData = new List<object>(4);
 				sourceData.Add( quaternion.x );
@@ -91,50 +91,50 @@ namespace JalvaBex.MiniJSON {
 			return true;
 		}
 		public T Get<T>( string key ) {
-			object value_ = null;
-			dictionary.TryGetValue( key, out value_ );
-			if( value_ == null ) {
+			object value = null;
+			dictionary.TryGetValue( key, out value );
+			if( value == null ) {
 				Log( "JSON Get ERROR. Null for key " + key );
 				return default(T);
 			} else {
 				Type valueType = typeof( T );
 				if( valueType == typeof( int ) ) {
-					return (T)( (object) Convert.ToInt32( value_ ) );
+					return (T)( (object) Convert.ToInt32( value ) );
 				} else if( valueType == typeof( long ) ) {
-					return (T)( (object) Convert.ToInt64( value_ ) );
+					return (T)( (object) Convert.ToInt64( value ) );
 				} else if( valueType == typeof( float ) ) {
-					return (T)( (object) Convert.ToSingle( value_ ) );
+					return (T)( (object) Convert.ToSingle( value ) );
 				} else if( valueType == typeof( bool ) ) {
-					return (T)( (object) Convert.ToBoolean( value_ ) );
+					return (T)( (object) Convert.ToBoolean( value ) );
 				} else if( valueType == typeof( string ) ) {
-					return (T)( (object) Convert.ToString( value_ ) );
+					return (T)( (object) Convert.ToString( value ) );
 				} else if( valueType == typeof( JSON ) ) {
 					JSON json = new JSON();
-					if( value_ is Dictionary<string, object> ) {
-						json.dictionary = (Dictionary<string, object>)value_;
+					if( value is Dictionary<string, object> ) {
+						json.dictionary = (Dictionary<string, object>)value;
 					} else {
 						Log( "JSON Get ERROR. Wrong data for type " + typeof( T ) + " for key " + key );
 					}
 					return (T)( (object) json );
 				} else if( valueType == typeof( List<JSON> ) ) {
-					if( value_ is List<object> ) {
-						List<object> a = (List<object>)value_;
-						List<JSON> b = new List<JSON>( a.Count );
-						foreach( object it in a ) {
+					if( value is List<object> ) {
+						List<object> sourceData = (List<object>)value;
+						List<JSON> jsonList = new List<JSON>( sourceData.Count );
+						foreach( object it in sourceData ) {
 							JSON json = new JSON();
 							if( it is Dictionary<string, object> ) {
 								json.dictionary = (Dictionary<string, object>)it;
 							}
-							b.Add( json );
+							jsonList.Add( json );
 						}
-						return (T)( (object) b );
+						return (T)( (object) jsonList );
 					} else {
 						Log( "JSON Get ERROR. Wrong data for type " + typeof( T ) + " for key " + key );
 					}
 				} else if( valueType == typeof( UnityEngine.Vector3 ) ) {
 					Vector3 vector = new Vector3();
-					if( value_ is List<object> ) {
-						List<object> sourceData = (List<object>)value_;
+					if( value is List<object> ) {
+						List<object> sourceData = (List<object>)value;
 						if( sourceData.Count == 3 ) {
 							vector.x = Convert.ToSingle( sourceData[0] );
 							vector.y = Convert.ToSingle( sourceData[1] );
@@ -148,8 +148,8 @@ namespace JalvaBex.MiniJSON {
 					return (T)( (object) vector );
 				} else if( valueType == typeof( UnityEngine.Color ) ) {
 					Color color = new Color();
-					if( value_ is List<object> ) {
-						List<object> sourceData = (List<object>)value_;
+					if( value is List<object> ) {
+						List<object> sourceData = (List<object>)value;
 						if( sourceData.Count == 4 ) {
 							color.r = Convert.ToSingle( sourceData[0] );
 							color.g = Convert.ToSingle( sourceData[1] );
@@ -164,8 +164,8 @@ namespace JalvaBex.MiniJSON {
 					return (T)( (object) color );
 				} else if( valueType == typeof( UnityEngine.Quaternion ) ) {
 					Quaternion quaternion = new Quaternion();
-					if( value_ is List<object> ) {
-						List<object> sourceData = (List<object>)value_;
+					if( value is List<object> ) {
+						List<object> sourceData = (List<object>)value;
 						if( sourceData.Count == 4 ) {
 							quaternion.x = Convert.ToSingle( sourceData[0] );
 							quaternion.y = Convert.ToSingle( sourceData[1] );
