@@ -75,12 +75,12 @@ public class MassWebView : Singleton<MassWebView>
 	// ---------------------------------------------------------------------------------------
 	void SetCanvas()
 	{
-		Canvas[] tmCanvas = FindObjectsOfType<Canvas>();
-		for(int i = 0; i < tmCanvas.Length; i++)
+		Canvas[] canvases = FindObjectsOfType<Canvas>();
+		for(int i = 0; i < canvases.Length; i++)
 		{
-			if(tmCanvas[i].gameObject.activeSelf)
+			if(canvases[i].gameObject.activeSelf)
 			{
-				canvas_ = tmCanvas[i];
+				canvas_ = canvases[i];
 				canvasRectTransform_ = canvas_.GetComponent<RectTransform>();
 				break;
 			}
