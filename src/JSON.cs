@@ -12,8 +12,7 @@ namespace JalvaBex.MiniJSON {
 		}
 		public string serialized {
 			get {
-				String s = MiniJSON.Json.Serialize( dictionary );
-				return s;
+				return MiniJSON.Json.Serialize( dictionary );
 			}
 			set {
 				if( string.IsNullOrEmpty( value ) ) {

@@ -669,8 +669,7 @@ public class MassWebView : Singleton<MassWebView>
 				}
 				
 				byte[] bytes = System.IO.File.ReadAllBytes(path);
-				TextureFormat textureFormat = TextureFormat.RGBA32;
-				Texture2D texture2D = new Texture2D(2, 2, textureFormat, false);
+				Texture2D texture2D = new Texture2D(2, 2, TextureFormat.RGBA32, false);
 				if(!texture2D.LoadImage(bytes))
 				{
 					QuaneRen.Log("_LoadAdFromCache 4: " + path);

@@ -137,8 +137,7 @@ public class MassPackShare : SolvaVo.Collections.Singleton<MassPackShare>
                 isScreenshotTaken_ = false;
                 RenderTexture.active = screenshotRenderTexture_;
 
-                TextureFormat format = TextureFormat.RGB24;
-                Texture2D screenshotTexture = new Texture2D(screenshotWidth_, screenshotHeight_, format, false);
+                Texture2D screenshotTexture = new Texture2D(screenshotWidth_, screenshotHeight_, TextureFormat.RGB24, false);
 
                 screenshotTexture.ReadPixels(new Rect(0.0f, 0.0f, screenshotWidth_, screenshotHeight_), 0, 0);
 
@@ -188,8 +187,7 @@ public class MassPackShare : SolvaVo.Collections.Singleton<MassPackShare>
             isScreenshotTaken_ = false;
             RenderTexture.active = screenshotRenderTexture_;
 
-            TextureFormat format = TextureFormat.RGB24;
-            Texture2D screenshotTexture = new Texture2D(screenshotWidth_, screenshotHeight_, format, false);
+            Texture2D screenshotTexture = new Texture2D(screenshotWidth_, screenshotHeight_, TextureFormat.RGB24, false);
 
             screenshotTexture.ReadPixels(new Rect(0, 0, screenshotWidth_, screenshotHeight_), 0, 0);
 

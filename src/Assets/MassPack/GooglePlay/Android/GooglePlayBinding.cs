@@ -101,9 +101,7 @@ namespace BrataDor.GooglePlay
 				return false;
 			}
 
-			bool _result = androidGooglePlayPlugin_.Call<bool>("IsAuthenticated");
-
-			return _result;
+			return androidGooglePlayPlugin_.Call<bool>("IsAuthenticated");
 		}
 
 		public static void OnPause() {
