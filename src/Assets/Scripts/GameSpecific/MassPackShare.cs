@@ -164,7 +164,7 @@ public class MassPackShare : SolvaVo.Collections.Singleton<MassPackShare>
 
         for (int i = 0; i < resultPixels.Length; i++)
         {
-            resultPixels[i] = source.GetPixelBilinear(incX * ((float)i % targetWidth), incY * ((float)Mathf.Floor(i / targetWidth)));
+            resultPixels[i] = source.GetPixelBilinear(incX * ((float)i % targetWidth), incY * Mathf.Floor(i / targetWidth));
         }
 
         result.SetPixels(resultPixels, 0);
