@@ -222,9 +222,9 @@ public class MassPackShare : SolvaVo.Collections.Singleton<MassPackShare>
 
             AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
             AndroidJavaObject fileObject = new AndroidJavaObject("java.io.File", path);
-            AndroidJavaObject filUri = uriClass.CallStatic<AndroidJavaObject>("fromFile", fileObject);
+            AndroidJavaObject fileUri = uriClass.CallStatic<AndroidJavaObject>("fromFile", fileObject);
 
-            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), filUri).Dispose();
+            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), fileUri).Dispose();
             intentObject.Call<AndroidJavaObject>("setType", "image/jpeg").Dispose();
 
             AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
@@ -232,7 +232,7 @@ public class MassPackShare : SolvaVo.Collections.Singleton<MassPackShare>
 
             currentActivity.Call("startActivity", intentObject);
 
-            filUri.Dispose();
+            fileUri.Dispose();
             fileObject.Dispose();
             uriClass.Dispose();
             currentActivity.Dispose();

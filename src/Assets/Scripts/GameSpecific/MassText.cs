@@ -91,10 +91,10 @@ public class MassText : SolvaVo.Collections.Singleton<MassText>
 		TextAsset resource = Resources.Load(_languageResources, typeof(TextAsset)) as TextAsset;
 		if (resource != null)
 		{
-			string textConfirgurationFile = resource.text;
-			if (!string.IsNullOrEmpty(textConfirgurationFile))
+			string textConfigurationFile = resource.text;
+			if (!string.IsNullOrEmpty(textConfigurationFile))
 			{
-				Dictionary<string, object> dictionary = JalvaBex.MiniJSON.Json.Deserialize(textConfirgurationFile) as Dictionary<string, object>;
+				Dictionary<string, object> dictionary = JalvaBex.MiniJSON.Json.Deserialize(textConfigurationFile) as Dictionary<string, object>;
 				bool success = _ParseTranslateConfig(dictionary);
 
 				if (!success)
@@ -150,10 +150,10 @@ public class MassText : SolvaVo.Collections.Singleton<MassText>
 		TextAsset resource = Resources.Load(languageFileName, typeof(TextAsset)) as TextAsset;
 		if (resource != null)
 		{
-			string textConfirgurationFile = resource.text;
-			if (!string.IsNullOrEmpty(textConfirgurationFile))
+			string textConfigurationFile = resource.text;
+			if (!string.IsNullOrEmpty(textConfigurationFile))
 			{
-				Dictionary<string, object> dictionary = JalvaBex.MiniJSON.Json.Deserialize(textConfirgurationFile) as Dictionary<string, object>;
+				Dictionary<string, object> dictionary = JalvaBex.MiniJSON.Json.Deserialize(textConfigurationFile) as Dictionary<string, object>;
 				bool success = _ParseTranslationFile(dictionary);
 
 				if (!success)
