@@ -544,7 +544,7 @@ public class MassPack : Singleton<MassPack> {
                     if (success) {
 						EventMassPackGameCenterInitializeSuccess(Social.localUser.id, Social.localUser.userName);
 					} else {
-                        EventMassPackGameCenterInitializeError(PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+                        EventMassPackGameCenterInitializeError(10);
                     }
                 }
             });
@@ -568,7 +568,7 @@ public class MassPack : Singleton<MassPack> {
                     if (success) {
                         _GameCenterShowLeaderboardAndroid(_id);
                     } else {
-                        EventMassPackGameCenterShowLeaderboardError(PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+                        EventMassPackGameCenterShowLeaderboardError(10);
                     }
                 }
             });
@@ -595,7 +595,7 @@ public class MassPack : Singleton<MassPack> {
                     if (success) {
                         _GameCenterShowAchievementsAndroid();
                     } else {
-                        EventMassPackGameCenterShowAchievementsError(PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+                        EventMassPackGameCenterShowAchievementsError(10);
                     }
                 }
             });
@@ -621,7 +621,7 @@ public class MassPack : Singleton<MassPack> {
         if (Social.localUser.authenticated) {
             _GameCenterReportLeaderboardScoreAndroid(_id, _score);
         } else {
-            EventMassPackGameCenterReportLeaderboardScoreError(PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+            EventMassPackGameCenterReportLeaderboardScoreError(10);
         }
     }
     private void _GameCenterReportLeaderboardScoreAndroid(string _id, long _score) {
@@ -629,7 +629,7 @@ public class MassPack : Singleton<MassPack> {
             if (success) {
                 EventMassPackGameCenterReportLeaderboardScoreSuccess(_id, _score);
             } else {
-                EventMassPackGameCenterReportLeaderboardScoreError(PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+                EventMassPackGameCenterReportLeaderboardScoreError(20);
             }
         });
     }
@@ -649,7 +649,7 @@ public class MassPack : Singleton<MassPack> {
         if (Social.localUser.authenticated) {
             _GameCenterReportAchievementProgressAndroid(_id, _progress);
         } else {
-            EventMassPackGameCenterReportAchievementProgressError(_id, PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+            EventMassPackGameCenterReportAchievementProgressError(_id, 10);
         }
     }
     private void _GameCenterReportAchievementProgressAndroid(string _id, double _progress) {
@@ -657,7 +657,7 @@ public class MassPack : Singleton<MassPack> {
             if (success) {
                 EventMassPackGameCenterReportAchievementProgressSuccess(_id, _progress);
             } else {
-                EventMassPackGameCenterReportAchievementProgressError(_id, PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+                EventMassPackGameCenterReportAchievementProgressError(_id, 20);
             }
         });
     }
@@ -709,7 +709,7 @@ public class MassPack : Singleton<MassPack> {
                     if (success) {
 						EventMassPackGameCenterInitializeSuccess(Social.localUser.id, Social.localUser.userName);
 					} else {
-                        EventMassPackGameCenterInitializeError(PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+                        EventMassPackGameCenterInitializeError(10);
                     }
                 }
             });
@@ -733,7 +733,7 @@ public class MassPack : Singleton<MassPack> {
                     if (success) {
                         _GameCenterShowLeaderboardAmazon(_id);
                     } else {
-                        EventMassPackGameCenterShowLeaderboardError(PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+                        EventMassPackGameCenterShowLeaderboardError(10);
                     }
                 }
             });
@@ -760,7 +760,7 @@ public class MassPack : Singleton<MassPack> {
                     if (success) {
                         _GameCenterShowAchievementsAmazon();
                     } else {
-                        EventMassPackGameCenterShowAchievementsError(PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+                        EventMassPackGameCenterShowAchievementsError(10);
                     }
                 }
             });
@@ -786,7 +786,7 @@ public class MassPack : Singleton<MassPack> {
         if (Social.localUser.authenticated) {
             _GameCenterReportLeaderboardScoreAmazon(_id, _score);
         } else {
-            EventMassPackGameCenterReportLeaderboardScoreError(PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+            EventMassPackGameCenterReportLeaderboardScoreError(10);
         }
     }
     private void _GameCenterReportLeaderboardScoreAmazon(string _id, long _score) {
@@ -794,7 +794,7 @@ public class MassPack : Singleton<MassPack> {
             if (success) {
                 EventMassPackGameCenterReportLeaderboardScoreSuccess(_id, _score);
             } else {
-                EventMassPackGameCenterReportLeaderboardScoreError(PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+                EventMassPackGameCenterReportLeaderboardScoreError(20);
             }
         });
     }
@@ -814,7 +814,7 @@ public class MassPack : Singleton<MassPack> {
         if (Social.localUser.authenticated) {
             _GameCenterReportAchievementProgressAmazon(_id, _progress);
         } else {
-            EventMassPackGameCenterReportAchievementProgressError(_id, PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+            EventMassPackGameCenterReportAchievementProgressError(_id, 10);
         }
     }
     private void _GameCenterReportAchievementProgressAmazon(string _id, double _progress) {
@@ -822,7 +822,7 @@ public class MassPack : Singleton<MassPack> {
             if (success) {
                 EventMassPackGameCenterReportAchievementProgressSuccess(_id, _progress);
             } else {
-                EventMassPackGameCenterReportAchievementProgressError(_id, PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+                EventMassPackGameCenterReportAchievementProgressError(_id, 20);
             }
         });
     }
@@ -2017,7 +2017,7 @@ public class MassPack : Singleton<MassPack> {
         }
         if (mopubRewardedAd.state_ == MopubRewardedAdState.LOADING) {
             mopubRewardedAd.state_ = MopubRewardedAdState.NOT_LOADED;
-            EventMassPackMopubInitializeRewardedAdError(mopubRewardedAd.id_, PATCHER_ERROR_ASSET_BUNDLE_INVALID_URL);
+            EventMassPackMopubInitializeRewardedAdError(mopubRewardedAd.id_, 30);
         } else if (mopubRewardedAd.state_ == MopubRewardedAdState.SHOWING) {
             EventMassPackShowRewardedAdError(mopubRewardedAd.id_, 40);
             mopubRewardedAd.state_ = MopubRewardedAdState.LOADING;
@@ -2421,11 +2421,11 @@ public class MassPack : Singleton<MassPack> {
         case MopubInterstitialAdState.NOT_LOADED:
         case MopubInterstitialAdState.SHOWING:
             mopubInterstitialAd.state_ = MopubInterstitialAdState.LOADING;
-            EventMassPackShowInterstitialAdError(_id, PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+            EventMassPackShowInterstitialAdError(_id, 20);
             MoPubBinding.requestInterstitialAd(mopubInterstitialAd.platformId_);
             break;
         case MopubInterstitialAdState.LOADING:
-            EventMassPackShowInterstitialAdError(_id, PATCHER_ERROR_ASSET_BUNDLE_INVALID_URL);
+            EventMassPackShowInterstitialAdError(_id, 30);
             break;
         case MopubInterstitialAdState.LOADED:
             long currentTime = GetSystemSeconds();
@@ -2484,11 +2484,11 @@ public class MassPack : Singleton<MassPack> {
         case MopubRewardedAdState.NOT_LOADED:
         case MopubRewardedAdState.SHOWING:
             mopubRewardedAd.state_ = MopubRewardedAdState.LOADING;
-            EventMassPackShowRewardedAdError(_id, PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+            EventMassPackShowRewardedAdError(_id, 20);
             MoPubBinding.requestRewardedVideo(mopubRewardedAd.platformId_, mopubRewardedAd.mediationSettings_);
             break;
         case MopubRewardedAdState.LOADING:
-            EventMassPackShowRewardedAdError(_id, PATCHER_ERROR_ASSET_BUNDLE_INVALID_URL);
+            EventMassPackShowRewardedAdError(_id, 30);
             break;
         case MopubRewardedAdState.LOADED:
                 mopubRewardedAd.state_ = MopubRewardedAdState.SHOWING;
@@ -2520,14 +2520,14 @@ public class MassPack : Singleton<MassPack> {
             }
 
             mopubBannerAd.state_ = MopubBannerAdState.LOADING;
-            EventMassPackShowBannerAdError(_id, PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+            EventMassPackShowBannerAdError(_id, 20);
             MoPubBinding.createBanner(mopubBannerAd.size_, mopubBannerAd.position_, mopubBannerAd.platformId_);
             break;
 
         case MopubBannerAdState.LOADING:
         case MopubBannerAdState.LOADING_AND_HIDE:
             mopubBannerAd.state_ = MopubBannerAdState.LOADING;        
-            EventMassPackShowBannerAdError(_id, PATCHER_ERROR_ASSET_BUNDLE_INVALID_URL);
+            EventMassPackShowBannerAdError(_id, 30);
             break;
         case MopubBannerAdState.LOADED:
             mopubBannerAd.state_ = MopubBannerAdState.SHOWING;
@@ -2554,12 +2554,12 @@ public class MassPack : Singleton<MassPack> {
 
         switch (mopubBannerAd.state_) {
         case MopubBannerAdState.NOT_LOADED:
-            EventMassPackHideBannerAdError(_id, PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+            EventMassPackHideBannerAdError(_id, 20);
             break;
         case MopubBannerAdState.LOADING:
         case MopubBannerAdState.LOADING_AND_HIDE:
             mopubBannerAd.state_ = MopubBannerAdState.LOADING_AND_HIDE;
-            EventMassPackHideBannerAdError(_id, PATCHER_ERROR_ASSET_BUNDLE_INVALID_URL);
+            EventMassPackHideBannerAdError(_id, 30);
             break;
         case MopubBannerAdState.LOADED:
             EventMassPackHideBannerAdError(_id, 40);
@@ -2586,7 +2586,7 @@ public class MassPack : Singleton<MassPack> {
 
         switch (mopubBannerAd.state_) {
         case MopubBannerAdState.NOT_LOADED:
-            EventMassPackDestroyBannerAdError(_id, PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+            EventMassPackDestroyBannerAdError(_id, 20);
             break;
         case MopubBannerAdState.LOADING:
         case MopubBannerAdState.LOADING_AND_HIDE:
@@ -3495,7 +3495,7 @@ public class MassPack : Singleton<MassPack> {
     #region FACEBOOK GET FRIEND SCORES
     private void _FBGetFriendsScoresCallback(FBResult _result) {
         if (!string.IsNullOrEmpty(_result.Error)) {
-            EventMassPackFacebookGetFriendsScoresError(PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+            EventMassPackFacebookGetFriendsScoresError(10);
         } else {
             List<FacebookFriendScore> friendScoreList = new List<FacebookFriendScore>();
 
@@ -3566,7 +3566,7 @@ public class MassPack : Singleton<MassPack> {
 
                 FB.API("/" + massPack.massPackConfig_.FacebookAppId_ + "/scores", Facebook.HttpMethod.GET, massPack._FBGetFriendsScoresCallback);
             } else {
-                massPack.EventMassPackFacebookGetFriendsScoresError(PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+                massPack.EventMassPackFacebookGetFriendsScoresError(10);
             }
         } else {
             massPack.EventMassPackFacebookGetFriendsScoresError(0);
@@ -3579,7 +3579,7 @@ public class MassPack : Singleton<MassPack> {
     private void _FacebookInviteCallback(FBResult _result) {
         if (!string.IsNullOrEmpty(_result.Error)) {
             QuaneRen.Log("Error Response:\n" + _result.Error);
-            EventMassPackFacebookInviteError(PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+            EventMassPackFacebookInviteError(10);
         } else {
             QuaneRen.Log("_FacebookInviteCallback Response:\n" + _result.Text);
 
@@ -3592,11 +3592,11 @@ public class MassPack : Singleton<MassPack> {
 
                 if (tmp_cancelled != null) {
                     // cancelled by the user.
-                    EventMassPackFacebookInviteError(PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+                    EventMassPackFacebookInviteError(20);
                 } else if (tmp_request != null) {
                     EventMassPackFacebookInviteSuccess();
                 } else {
-                    EventMassPackFacebookInviteError(PATCHER_ERROR_ASSET_BUNDLE_INVALID_URL);
+                    EventMassPackFacebookInviteError(30);
                 }
             }
         }
@@ -3722,11 +3722,11 @@ public class MassPack : Singleton<MassPack> {
 
     private void _FacebookGetProfilePhotoResult(FBResult _result, string _id) {
         if (!string.IsNullOrEmpty(_result.Error)) {
-            EventMassPackFacebookGetProfilePhotoError(_id, PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+            EventMassPackFacebookGetProfilePhotoError(_id, 10);
         } else if(_result.Texture != null) {
             EventMassPackFacebookGetProfilePhotoSuccess(_id, _result.Texture);
         } else {
-            EventMassPackFacebookGetProfilePhotoError(_id, PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+            EventMassPackFacebookGetProfilePhotoError(_id, 20);
         }
     }
     #endregion
@@ -4022,7 +4022,7 @@ public class MassPack : Singleton<MassPack> {
         TapjoyPlugin.GetTapPoints();
         #endif
         freeCoinsAdWatched(FreeCoinsType.TAPJOY);
-        EventMassPackFreeCoinsShowClose(PATCHER_ERROR_ASSET_BUNDLE_INVALID_URL);
+        EventMassPackFreeCoinsShowClose(30);
     }
     
     public void _Tapjoy_HandleShowOffersFailed() {
@@ -4176,7 +4176,7 @@ public class MassPack : Singleton<MassPack> {
         }
 
         if (!string.IsNullOrEmpty(download.error)) {
-            EventMassPackDownloadAssetBundleError(_url, PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+            EventMassPackDownloadAssetBundleError(_url, 10);
             yield break;
         }
 
@@ -4185,7 +4185,7 @@ public class MassPack : Singleton<MassPack> {
         AssetBundle assetBundle = download.assetBundle;
 
         if(assetBundle == null) {
-            EventMassPackDownloadAssetBundleError(_url, PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+            EventMassPackDownloadAssetBundleError(_url, 20);
             yield break;
         }
 
@@ -4261,14 +4261,14 @@ public class MassPack : Singleton<MassPack> {
         }
 
         if (!string.IsNullOrEmpty(download.error)) {
-            EventMassPackLoadAssetBundleError(_url, PATCHER_ERROR_MUST_DOWNLOAD_PATCHER_CONFIG);
+            EventMassPackLoadAssetBundleError(_url, 10);
             yield break;
         }
 
         //  Loading AssetBundle.
         AssetBundle assetBundle = download.assetBundle;
         if (assetBundle == null) {
-            EventMassPackLoadAssetBundleError(_url, PATCHER_ERROR_DOWNLOADING_ASSET_BUNDLE);
+            EventMassPackLoadAssetBundleError(_url, 20);
             yield break;
         }
 
