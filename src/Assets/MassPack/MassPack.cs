@@ -4929,18 +4929,18 @@ public class MassPack : Singleton<MassPack> {
 
     public static void displayAndroidStoreWithProductId(string market, string web, string packageName) {
         try {
-            AndroidJavaClass unityPlayer = new AndroidJavaClass("android.content.Intent");
-            AndroidJavaObject context = new AndroidJavaObject("android.content.Intent");
-            context.Call<AndroidJavaObject>("setAction", unityPlayer.GetStatic<string>("ACTION_VIEW"));
-            context.Call<AndroidJavaObject>("setFlags", unityPlayer.GetStatic<int>("FLAG_ACTIVITY_NEW_TASK"));
+            AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+            AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
+            intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_VIEW"));
+            intentObject.Call<AndroidJavaObject>("setFlags", intentClass.GetStatic<int>("FLAG_ACTIVITY_NEW_TASK"));
 
             AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
             AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", market + packageName);
-            context.Call<AndroidJavaObject>("setData", uriObject);
+            intentObject.Call<AndroidJavaObject>("setData", uriObject);
 
-            AndroidJavaClass activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject currentActivity = activity.GetStatic<AndroidJavaObject>("currentActivity");
-            currentActivity.Call("startActivity", context);
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            currentActivity.Call("startActivity", intentObject);
         } catch (System.Exception e) {
             Application.OpenURL(web + packageName);
             QuaneRen.Log("Exception: " + e.ToString());
