@@ -3508,15 +3508,15 @@ public class MassPack : Singleton<MassPack> {
                     foreach (var value in objectList) {
                         FacebookFriendScore friendScore = new FacebookFriendScore();
 
-                        Dictionary<string, object> dict2 = value as Dictionary<string, object>;
+                        Dictionary<string, object> scoreDict = value as Dictionary<string, object>;
 
-                        object tmp_user = QuaneRen.GetObjectFromDictionary(dict2, "user");
+                        object tmp_user = QuaneRen.GetObjectFromDictionary(scoreDict, "user");
                         if (tmp_user != null) {
-                            Dictionary<string, object> dict3 = tmp_user as Dictionary<string, object>;
-                            friendScore.id_ = QuaneRen.GetStringValueFromDictionary(dict3, "id");
-                            friendScore.name_ = QuaneRen.GetStringValueFromDictionary(dict3, "name");
+                            Dictionary<string, object> userDict = tmp_user as Dictionary<string, object>;
+                            friendScore.id_ = QuaneRen.GetStringValueFromDictionary(userDict, "id");
+                            friendScore.name_ = QuaneRen.GetStringValueFromDictionary(userDict, "name");
                         }
-                        friendScore.score_ = QuaneRen.GetLongValueFromDictionary(dict2, "score");
+                        friendScore.score_ = QuaneRen.GetLongValueFromDictionary(scoreDict, "score");
 
                         friendScoreList.Add(friendScore);
                     }
@@ -3769,12 +3769,12 @@ public class MassPack : Singleton<MassPack> {
 
                     var jsonResults = Json.Deserialize(result.Text) as Dictionary<string, object>;
                     
-                    var dictId = jsonResults["data"] as List<object>;
+                    var permissionList = jsonResults["data"] as List<object>;
 
                     userFacebookPermissions_ = new Dictionary<string, bool>();
 
-                    foreach (var dictIdItem in dictId) {
-                        Dictionary<string, object> permissionStatus = dictIdItem as Dictionary<string, object>;
+                    foreach (var permissionItem in permissionList) {
+                        Dictionary<string, object> permissionStatus = permissionItem as Dictionary<string, object>;
 
                         string permission = QuaneRen.GetStringValueFromDictionary(permissionStatus, "permission");
                         string status = QuaneRen.GetStringValueFromDictionary(permissionStatus, "status");
