@@ -1934,8 +1934,7 @@ public class MassPack : Singleton<MassPack> {
 
     #region MOPUB INTERSTITIAL
     public void ResetMopubInterstitialAdLastShowTime() {
-        long currentTime = GetSystemSeconds();
-        MopubInterstitialAdLastShowTime_ = currentTime;
+        MopubInterstitialAdLastShowTime_ = GetSystemSeconds();
     }
 
 
